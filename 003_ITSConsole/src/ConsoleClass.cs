@@ -8,7 +8,6 @@ using System.Globalization;
 using System.Reflection;
 using System.Text.RegularExpressions;
 
-using Welrovik;
 
 
 namespace ITS_Console
