@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace CommonExt
@@ -19,6 +21,31 @@ namespace CommonExt
         /// 工具版本
         /// </summary>
         public static string ITS_ToolVer = "";
+
+        /// <summary>
+        /// 裝置表：每一格一個裝置，UI_Idx -1 為空的欄位
+        /// </summary>
+        public static USBHID_DATA[] lsMain_USBDevInfo = Enumerable.Repeat(new USBHID_DATA { UI_Idx = -1, NowDevStatus = DevStatus.Unknown }, 8).ToArray();
+
+        /// <summary>
+        /// 要列舉的裝置 VID
+        /// </summary>
+        public static List<ushort> m_VID_Filter = new List<ushort> { 0x1B2A };
+
+        /// <summary>
+        /// 指定的 USB port (沒有指定為 null)
+        /// </summary>
+        public static object AssignedPortInfo = null;
+
+        /// <summary>
+        /// 設定檔 [HID_OVER_I2C] Manual_Assignment
+        /// </summary>
+        public static string Manual_Assignment_HidOverI2c = "False";
+
+        /// <summary>
+        /// 正在執行的工具
+        /// </summary>
+        public static enToolName NowExecuteTool = enToolName.ITS_Console;
 
         private static object m_LogLock = new object();
         private static StreamWriter m_LogWriter = null;
