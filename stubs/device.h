@@ -10,9 +10,19 @@ typedef struct
     uint16_t vid, pid;
     uint16_t input_length, output_length, feature_length, usage, usage_page;
     char *hardware_id, *compatible_id, *location_path, *state_path;
+    /* What a device with no state file yet starts with (its firmware's information area). */
+    char *ic, *firmware_version, *tuning_version;
+    int protocol;
+    /* The panel: the frequency (kHz) where it picks up noise, 0 for none. */
+    int noise_freq;
+    /* The device behind an open handle: its state and the answer waiting to be read (device.c). */
+    void *device;
 } stub_interface;
 
 /* The interface that an open handle is on, NULL for no open handle. */
 stub_interface *stub_interface_of(void *handle);
+
+/* Writes back and frees what the device behind an open handle holds. */
+void stub_device_close(stub_interface *it);
 
 #endif

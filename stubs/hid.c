@@ -9,6 +9,9 @@
  *   HardwareID, CompatibleID    the registry properties of its node in the HID class
  *   LocationPath  the USB port chain it hangs on (none for HID over I2C)
  *   State         the device's state file, beside the config unless absolute
+ *   IC, FirmwareVersion, TuningVersion, Protocol   the firmware information of a device that
+ *                 has no state file yet
+ *   NoiseFreq     the frequency (kHz) where the panel picks up noise
  * The config is read anew at every scan and open, so a change between scans is a plug-in or
  * plug-out. What a device answers to the program's commands is in device.c.
  */
@@ -146,6 +149,12 @@ static void load_interfaces(info_set *set)
         it->hardware_id = value_of(&f, start, end, "HardwareID");
         it->compatible_id = value_of(&f, start, end, "CompatibleID");
         it->location_path = value_of(&f, start, end, "LocationPath");
+        it->ic = value_of(&f, start, end, "IC");
+        it->firmware_version = value_of(&f, start, end, "FirmwareVersion");
+        it->tuning_version = value_of(&f, start, end, "TuningVersion");
+        it->protocol = number_of(&f, start, end, "Protocol");
+        it->noise_freq = number_of(&f, start, end, "NoiseFreq");
+        it->device = NULL;
         state = value_of(&f, start, end, "State");
         it->state_path = malloc(strlen(folder) + strlen(state) + 1);
         sprintf(it->state_path, "%s%s", (*state && *state != '/') ? folder : "", state);
@@ -164,6 +173,9 @@ static void free_interface(stub_interface *it)
     free(it->compatible_id);
     free(it->location_path);
     free(it->state_path);
+    free(it->ic);
+    free(it->firmware_version);
+    free(it->tuning_version);
 }
 
 static void free_set(info_set *set)
@@ -380,6 +392,7 @@ int CloseHandle(void *handle)
         {
             open_handle *h = *p;
             *p = h->next;
+            stub_device_close(&h->it);
             free_interface(&h->it);
             free(h);
             return 1;

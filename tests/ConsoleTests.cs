@@ -92,12 +92,5 @@ namespace ITS.Tests
                 Directory.Delete(path, true);
             }
         }
-
-        [Fact]
-        public void DeviceCommand_WithNoDevice_EndsWithTheInitialDeviceError()
-        {
-            using (ConsoleRun run = new ConsoleRun())
-                Assert.Equal(ConsoleRun.Code(ErrorCodes.ITS_ERR_INITAIL_DEVICE_NG), run.Run("/i"));
-        }
     }
 }

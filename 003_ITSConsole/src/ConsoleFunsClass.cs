@@ -4,7 +4,13 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 
+using System.Globalization;
+using System.Text.RegularExpressions;
 using CommonExt;
+using CyveNex;
+using FuncMethodCmd;
+using FuncMethodCmd.Tools.ProcessorTools;
+using ThirdPartyTools;
 
 namespace ITS_Console
 {
@@ -60,7 +66,6 @@ namespace ITS_Console
         {
             m_cmd = new console_ctl();
             m_cmd.str_log_path = "";
-            m_cmd.str_cmd = new string[0];
             m_cmd.upgrade = new upgrade_info();
             m_cmd.upgrade.b_force = false;
         }
@@ -102,6 +107,19 @@ namespace ITS_Console
         }
 
         /// <summary>
+        /// 印出命令的結果 (也寫入 Log)
+        /// </summary>
+        /// <param name="format"></param>
+        /// <param name="args"></param>
+        protected void Print(string format, params object[] args)
+        {
+            string str = (args.Length == 0) ? format : string.Format(format, args);
+            if (!m_cmd.b_show)
+                Console.Write(str);
+            StaticVar.LogWrite(str);
+        }
+
+        /// <summary>
         /// 執行命令列的動作，回傳 ErrorCodes
         /// </summary>
         /// <param name="args"></param>
@@ -109,24 +127,208 @@ namespace ITS_Console
         /// <returns></returns>
         public int Action(string[] args, console_ctl cmd)
         {
+            bool b_info = false, b_getmode = false, b_sw_rst = false, b_check_fw = false;
+            string str_chkic = null, str_touch = null, str_nf = null, str_nf_type = null, str_nf_cnt = null;
+            cmd.mode = -1;
+
+            foreach (string arg in args)
+            {
+                string str = arg.ToLower();
+                if (str == "/i" || str == "/i=")
+                    b_info = true;
+                else if (str == "/getmode")
+                    b_getmode = true;
+                else if (str == "/sw_rst")
+                    b_sw_rst = true;
+                else if (str == "/check_fw")
+                    b_check_fw = true;
+                else if (str.StartsWith("/chkic="))
+                    str_chkic = arg.Substring(7);
+                else if (str.StartsWith("/cmd="))
+                    cmd.str_cmd = arg.Substring(5).Trim('"').Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries);
+                else if (str.StartsWith("/setmode="))
+                {
+                    // Out of 0~2 (or not a number) is refused before the device is opened.
+                    if (!int.TryParse(str.Substring(9), out cmd.mode) || cmd.mode < 0 || cmd.mode > 2)
+                    {
+                        Print("Error: /setmode= supports 0~2\r\n");
+                        return (int)ErrorCodes.ITS_ERR_SET_TUNING_MODE_NG;
+                    }
+                }
+                else if (str.StartsWith("/touch="))
+                    str_touch = str.Substring(7);
+                else if (str.StartsWith("/nf="))
+                    str_nf = arg.Substring(4);
+                else if (str.StartsWith("/nf_type="))
+                    str_nf_type = str.Substring(9);
+                else if (str.StartsWith("/nf_cnt="))
+                    str_nf_cnt = str.Substring(8);
+                else if (str.StartsWith("/delay="))
+                    int.TryParse(str.Substring(7), out cmd.i_delay_time);
+            }
+
+            if (cmd.str_cmd != null && cmd.str_cmd.Length == 0)
+            {
+                Print("Error: /cmd= is empty\r\n");
+                return (int)ErrorCodes.ITS_ERR_CMD_EMPTY_NG;
+            }
+
+            NoiseScan noise = null;
+            if (str_nf != null || str_nf_type != null || str_nf_cnt != null)
+            {
+                ErrorCodes nf_ret = NoiseScan.Parse(str_nf, str_nf_type, str_nf_cnt, out noise);
+                if (nf_ret != ErrorCodes.ITS_ERR_NO_NG)
+                {
+                    Print("Error: {0}", EnumTool.GetEnumDescription(nf_ret));
+                    return (int)nf_ret;
+                }
+            }
+
+            bool b_device = b_info || b_getmode || b_sw_rst || b_check_fw || str_chkic != null || cmd.str_cmd != null || cmd.mode >= 0
+                || str_touch != null || noise != null || !string.IsNullOrEmpty(cmd.upgrade.hex);
             // Runs with no device command (usage, log settings) need no device.
-            if (!args.Any(IsDeviceCommand) && string.IsNullOrEmpty(cmd.upgrade.hex))
+            if (!b_device)
                 return (int)ErrorCodes.ITS_ERR_NO_NG;
 
-            StaticVar.LogWrite("No device could be opened.\r\n");
-            return (int)ErrorCodes.ITS_ERR_INITAIL_DEVICE_NG;
+            DeviceMain device = OpenDevice(cmd);
+            if (device == null)
+            {
+                Print("Error: no device was found\r\n");
+                return (int)ErrorCodes.ITS_ERR_INITAIL_DEVICE_NG;
+            }
+
+            try
+            {
+                return (int)DoDeviceCommands(device, cmd, b_info, b_getmode, b_sw_rst, b_check_fw, str_chkic, str_touch, noise);
+            }
+            finally
+            {
+                device.Close();
+            }
         }
 
         /// <summary>
-        /// 需要裝置的命令
+        /// 列舉裝置並開啟 (/pid= 指定 PID 的) 第一個裝置；沒有裝置回傳 null
         /// </summary>
-        /// <param name="arg"></param>
+        /// <param name="cmd"></param>
         /// <returns></returns>
-        static bool IsDeviceCommand(string arg)
+        DeviceMain OpenDevice(console_ctl cmd)
         {
-            string[] device_cmds = { "/i", "/chkic=", "/cmd=", "/getmode", "/setmode=", "/touch=", "/sw_rst", "/nf=", "/nf_type=", "/nf_cnt=", "/check_fw", "/sensortest:" };
-            string str = arg.ToLower();
-            return device_cmds.Any(x => x.EndsWith("=") || x.EndsWith(":") ? str.StartsWith(x) : str == x);
+            // /delay= waits before the scan.
+            if (cmd.i_delay_time > 0)
+                new DynamicTool().Delay_ms(cmd.i_delay_time);
+
+            Static_HID.m_Report_ID = Command.ReportTable();
+            Static_HID.EnumDevice(0);
+            Static_HID.SyncMaiDevInfoBuff(DevSyncStatus.AddDev);
+
+            foreach (USBHID_DATA dev in StaticVar.lsMain_USBDevInfo)
+            {
+                if (string.IsNullOrEmpty(dev.strDevPath) || (cmd.upgrade.us_pid != 0 && dev.usPID != cmd.upgrade.us_pid))
+                    continue;
+
+                DeviceMain device = new DeviceMain();
+                if (device.Open(dev))
+                {
+                    StaticVar.LogWrite("Device: {0} (VID 0x{1:X4}, PID 0x{2:X4})\r\n", dev.strDevPath, dev.usVID, dev.usPID);
+                    return device;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// 依序執行裝置的命令，第一個失敗的命令結束執行
+        /// </summary>
+        ErrorCodes DoDeviceCommands(DeviceMain device, console_ctl cmd, bool b_info, bool b_getmode, bool b_sw_rst, bool b_check_fw, string str_chkic, string str_touch, NoiseScan noise)
+        {
+            Hex_Processor.DecodeHexInfo_T info;
+
+            if (str_chkic != null)
+            {
+                // The IC number is the digits of the IC name, e.g. 2510 for TC2510.
+                if (!device.GetICInfo(out info) || Regex.Match(info.McuName, @"\d+").Value != str_chkic.Trim())
+                {
+                    Print("Check IC failed: the IC is {0}\r\n", (info == null) ? "unknown" : info.McuName);
+                    return ErrorCodes.ITS_ERR_Do_CHECK_IC_NG;
+                }
+                Print("Check IC OK: {0}\r\n", info.McuName);
+            }
+
+            if (b_info)
+            {
+                if (!device.GetICInfo(out info))
+                    return ErrorCodes.ITS_ERR_SHOW_IC_INFORMAITON_NG;
+                Print("IC: {0}\r\nFirmware version: {1}\r\nTuning version: {2}\r\nProtocol: {3}\r\n", info.McuName,
+                    string.Join(".", info.ArrCodeVersion.Select(x => x.ToString("X2"))), string.Join(".", info.ArrTuningVersion.Select(x => x.ToString("X2"))), info.bIsV6 ? "V6" : "V3");
+            }
+
+            if (cmd.str_cmd != null)
+            {
+                byte[] raw = new byte[cmd.str_cmd.Length], answer;
+                for (int i = 0; i < raw.Length; i++)
+                {
+                    string str = cmd.str_cmd[i].ToLower().Replace("0x", "");
+                    if (!byte.TryParse(str, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out raw[i]))
+                    {
+                        Print("Error: {0} is not a hex byte\r\n", cmd.str_cmd[i]);
+                        return ErrorCodes.ITS_ERR_SEND_CMD_NG;
+                    }
+                }
+                if (!device.SendRaw(raw, out answer) || answer.Length < 2 || answer[1] != 0)
+                {
+                    Print("Send command failed\r\n");
+                    return ErrorCodes.ITS_ERR_SEND_CMD_NG;
+                }
+                Print("Answer: {0}\r\n", string.Join(" ", answer.Select(x => x.ToString("X2"))));
+            }
+
+            int mode;
+            if (b_getmode)
+            {
+                if (!device.GetTuningMode(out mode))
+                    return ErrorCodes.ITS_ERR_GET_TUNING_MODE_NG;
+                Print("Tuning mode: {0}\r\n", mode);
+            }
+
+            if (cmd.mode >= 0)
+            {
+                if (!device.SetTuningMode((byte)cmd.mode))
+                {
+                    Print("Set tuning mode {0} failed\r\n", cmd.mode);
+                    return ErrorCodes.ITS_ERR_DO_SET_TUNING_MODE_NG;
+                }
+                Print("Tuning mode is set to {0}\r\n", cmd.mode);
+            }
+
+            if (str_touch != null)
+            {
+                if (str_touch != "on" && str_touch != "off")
+                {
+                    Print("Error: /Touch= takes ON or OFF\r\n");
+                    return ErrorCodes.ITS_ERR_OTHERS_NG;
+                }
+                bool bOn = str_touch == "on";
+                if (!device.SetTouchMode_API(TouchMode.Normal, bOn ? Command._SWITCH.En : Command._SWITCH.Dis))
+                    return bOn ? ErrorCodes.ITS_ERR_ENALBE_TOUCH_MODE_NG : ErrorCodes.ITS_ERR_DISALBE_TOUCH_MODE_NG;
+                Print("Touch is {0}\r\n", bOn ? "ON" : "OFF");
+            }
+
+            if (b_sw_rst)
+            {
+                if (!device.SoftwareReset())
+                    return ErrorCodes.ITS_ERR_OTHERS_NG;
+                Print("Software reset\r\n");
+            }
+
+            if (noise != null)
+            {
+                ErrorCodes nf_ret = noise.Run(device, this.Print);
+                if (nf_ret != ErrorCodes.ITS_ERR_NO_NG)
+                    return nf_ret;
+            }
+
+            return ErrorCodes.ITS_ERR_NO_NG;
         }
     }
 }
