@@ -167,5 +167,48 @@ namespace FuncMethodCmd
             return true;
         }
         #endregion
+
+        #region Flash
+        /// <summary>
+        /// 讀 flash block 的 CRC
+        /// </summary>
+        /// <param name="block"></param>
+        /// <param name="crc"></param>
+        /// <returns></returns>
+        public bool GetBlockCRC(int block, out uint crc)
+        {
+            byte[] data = SendCommand(Command.CMD.GetBlockCRC, (byte)block);
+            crc = (data != null && data.Length >= 2) ? (uint)(data[0] | (data[1] << 8)) : 0;
+            return data != null && data.Length >= 2;
+        }
+
+        /// <summary>
+        /// 更新一個 block：清除、寫入 image 中該 block 的資料，再讀回比對
+        /// </summary>
+        /// <param name="block"></param>
+        /// <param name="image"></param>
+        /// <returns></returns>
+        public bool WriteBlock(int block, byte[] image)
+        {
+            if (SendCommand(Command.CMD.EraseBlock, (byte)block) == null)
+                return false;
+
+            int iStart = block * Hex_Processor.BLOCK_SIZE;
+            for (int addr = iStart; addr < iStart + Hex_Processor.BLOCK_SIZE; addr += Command.WRITE_LEN)
+            {
+                byte[] head = { (byte)addr, (byte)(addr >> 8), (byte)(addr >> 16), (byte)(addr >> 24), (byte)Command.WRITE_LEN };
+                if (SendCommand(Command.CMD.WriteFlash, head.Concat(image.Skip(addr).Take(Command.WRITE_LEN)).ToArray()) == null)
+                    return false;
+            }
+
+            for (int addr = iStart; addr < iStart + Hex_Processor.BLOCK_SIZE; addr += Command.READ_LEN)
+            {
+                byte[] data = SendCommand(Command.CMD.ReadFlash, (byte)addr, (byte)(addr >> 8), (byte)(addr >> 16), (byte)(addr >> 24), (byte)Command.READ_LEN);
+                if (data == null || !data.SequenceEqual(image.Skip(addr).Take(Command.READ_LEN)))
+                    return false;
+            }
+            return true;
+        }
+        #endregion
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 
+using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using CommonExt;
@@ -199,7 +200,10 @@ namespace ITS_Console
 
             try
             {
-                return (int)DoDeviceCommands(device, cmd, b_info, b_getmode, b_sw_rst, b_check_fw, str_chkic, str_touch, noise);
+                int ret = (int)DoDeviceCommands(device, cmd, b_info, b_getmode, b_sw_rst, str_chkic, str_touch, noise);
+                if (ret == (int)ErrorCodes.ITS_ERR_NO_NG && (b_check_fw || !string.IsNullOrEmpty(cmd.upgrade.hex)))
+                    ret = Upgrade(device, cmd.upgrade, b_check_fw);
+                return ret;
             }
             finally
             {
@@ -240,7 +244,7 @@ namespace ITS_Console
         /// <summary>
         /// 依序執行裝置的命令，第一個失敗的命令結束執行
         /// </summary>
-        ErrorCodes DoDeviceCommands(DeviceMain device, console_ctl cmd, bool b_info, bool b_getmode, bool b_sw_rst, bool b_check_fw, string str_chkic, string str_touch, NoiseScan noise)
+        ErrorCodes DoDeviceCommands(DeviceMain device, console_ctl cmd, bool b_info, bool b_getmode, bool b_sw_rst, string str_chkic, string str_touch, NoiseScan noise)
         {
             Hex_Processor.DecodeHexInfo_T info;
 
@@ -329,6 +333,86 @@ namespace ITS_Console
             }
 
             return ErrorCodes.ITS_ERR_NO_NG;
+        }
+
+        /// <summary>
+        /// 韌體更新 (hex 檔)：/f 寫入每個 block，否則只寫 CRC 與 IC 不同的 block；
+        /// /c 先比對 IC 與 hex 的 IC 名稱 (不符回傳 -13)；/check_fw 只列出不同的 block
+        /// </summary>
+        /// <param name="device"></param>
+        /// <param name="upgrade"></param>
+        /// <param name="b_check_fw"></param>
+        /// <returns></returns>
+        int Upgrade(DeviceMain device, upgrade_info upgrade, bool b_check_fw)
+        {
+            Hex_Processor hex = new Hex_Processor();
+            string strErr;
+            if (string.IsNullOrEmpty(upgrade.hex))
+                strErr = "/check_fw needs a hex file";
+            else if (hex.LoadHex(upgrade.hex, out strErr))
+                strErr = null;
+            if (strErr != null)
+            {
+                Print("Error: {0}\r\n", strErr);
+                return (int)ErrorCodes.ITS_ERR_UPGRADE_FW_NG;
+            }
+            UpgradeLog("Hex file {0}: IC {1}", upgrade.hex, hex.DecodeHexInfo.McuName);
+
+            Hex_Processor.DecodeHexInfo_T info;
+            if (upgrade.b_check_fw && (!device.GetICInfo(out info) || info.McuName != hex.DecodeHexInfo.McuName))
+            {
+                Print("Error: the IC ({0}) does not match the hex file ({1})\r\n", (info == null) ? "unknown" : info.McuName, hex.DecodeHexInfo.McuName);
+                return -13;
+            }
+
+            // The blocks whose CRC in the IC differs from the hex file's.
+            DynamicTool MyTool = new DynamicTool();
+            int iBlocks = Hex_Processor.FLASH_SIZE / Hex_Processor.BLOCK_SIZE;
+            List<int> lsDiffer = new List<int>();
+            for (int block = 0; block < iBlocks; block++)
+            {
+                uint crc_ic, crc_hex = MyTool.ReturnCRC16_byRange(hex.m_Image, (uint)(block * Hex_Processor.BLOCK_SIZE), Hex_Processor.BLOCK_SIZE);
+                if (!device.GetBlockCRC(block, out crc_ic))
+                {
+                    Print("Error: reading the CRC of block {0} failed\r\n", block);
+                    return (int)ErrorCodes.ITS_ERR_UPGRADE_FW_NG;
+                }
+                UpgradeLog("Block {0}: IC CRC 0x{1:X4}, hex CRC 0x{2:X4}", block, crc_ic, crc_hex);
+                if (crc_ic != crc_hex)
+                    lsDiffer.Add(block);
+            }
+
+            if (b_check_fw)
+            {
+                Print("Different blocks: {0}\r\n", (lsDiffer.Count == 0) ? "none" : string.Join(",", lsDiffer));
+                return (int)ErrorCodes.ITS_ERR_NO_NG;
+            }
+
+            List<int> lsWrite = upgrade.b_force ? Enumerable.Range(0, iBlocks).ToList() : lsDiffer;
+            for (int i = 0; i < lsWrite.Count; i++)
+            {
+                if (!device.WriteBlock(lsWrite[i], hex.m_Image))
+                {
+                    Print("Error: writing block {0} failed\r\n", lsWrite[i]);
+                    return (int)ErrorCodes.ITS_ERR_UPGRADE_FW_NG;
+                }
+                UpgradeLog("Block {0} written", lsWrite[i]);
+                if (m_cmd.b_show)
+                    _ITS_Console_._Message(_ITS_Console_.MsgType.Bar, _ITS_Console_.BarEmployee._Bar_SetValue, (i + 1) * 100 / lsWrite.Count);
+            }
+            Print("Upgrade done: {0} block(s) written{1}\r\n", lsWrite.Count, (lsWrite.Count == 0) ? "" : " (" + string.Join(",", lsWrite) + ")");
+            return (int)ErrorCodes.ITS_ERR_NO_NG;
+        }
+
+        /// <summary>
+        /// 韌體更新的記錄：m_use_commonflow 時寫入 CommonFlow 的 log，否則寫入程式的 log
+        /// </summary>
+        void UpgradeLog(string format, params object[] args)
+        {
+            if (m_use_commonflow)
+                FuncMethodCmd.CommonFlow.log_write(4, format, args);
+            else
+                StaticVar.LogWrite(string.Format(format, args) + "\r\n");
         }
     }
 }
