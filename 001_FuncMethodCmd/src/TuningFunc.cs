@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using System.ComponentModel;
 using CommonExt;
-using CommonDefine;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;

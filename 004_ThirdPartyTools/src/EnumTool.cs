@@ -46,7 +46,7 @@ namespace ThirdPartyTools
         /// </summary>
         /// <param name="value">列舉值</param>
         /// <returns>列舉值Description</returns>
-        public static string GetEnumDescription(Enum value)
+        public static string GetEnumDescription(this Enum value)
         {
             // The field is looked up by name, so a combined flags value or an undefined value
             // gives a null field and throws NullReferenceException.
@@ -62,6 +62,27 @@ namespace ThirdPartyTools
                 return value.ToString();
             }
         }
+        /// <summary>
+        /// 獲取列舉值Description (同 GetEnumDescription)
+        /// </summary>
+        /// <param name="value">列舉值</param>
+        /// <returns>列舉值Description</returns>
+        public static string Desc(this Enum value)
+        {
+            return GetEnumDescription(value);
+        }
+
+        /// <summary>
+        /// 獲取列舉值Description，依 separator 分開
+        /// </summary>
+        /// <param name="value">列舉值</param>
+        /// <param name="separator">分隔字元</param>
+        /// <returns></returns>
+        public static string[] DescArr(this Enum value, char separator)
+        {
+            return GetEnumDescription(value).Split(separator);
+        }
+
         /// <summary>
         /// 獲取列舉值Description轉為二進位,依ReturnType的型態回傳int、bool或字串
         /// </summary>

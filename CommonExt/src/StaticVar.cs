@@ -47,6 +47,16 @@ namespace CommonExt
         /// </summary>
         public static enToolName NowExecuteTool = enToolName.ITS_Console;
 
+        /// <summary>
+        /// 介面語言
+        /// </summary>
+        public static enLangTable g_Lang = enLangTable.LangEng;
+
+        /// <summary>
+        /// 主視窗 (這個程式沒有主視窗)
+        /// </summary>
+        public static IntPtr MainFormHandle = IntPtr.Zero;
+
         private static object m_LogLock = new object();
         private static StreamWriter m_LogWriter = null;
         private static bool m_bShow = false;

@@ -1,0 +1,11 @@
+namespace CommonExt
+{
+    /// <summary>
+    /// 每個裝置各自的變數
+    /// </summary>
+    public class NotStaticVar
+    {
+        public Var_Multi_T Var_Multi = new Var_Multi_T();
+        public TuningVariable TuningVar = new TuningVariable();
+    }
+}
