@@ -262,21 +262,21 @@ namespace FuncMethodCmd
                 ChildNode.InnerText = 0.ToString();
                 Element.AppendChild(ChildNode);
 
-                ChildNode = xDoc.CreateElement("StartPointX");
+                ChildNode = xDoc.CreateElement("StartX");
                 // Whole-number doubles print without a decimal point (12 rather than 12.0), which
                 // is the only form an Int32 parse accepts.
                 ChildNode.InnerText = pattenFormatForXml.StartX[count].ToString();
                 Element.AppendChild(ChildNode);
 
-                ChildNode = xDoc.CreateElement("StartPointY");
+                ChildNode = xDoc.CreateElement("StartY");
                 ChildNode.InnerText = pattenFormatForXml.StartY[count].ToString();
                 Element.AppendChild(ChildNode);
 
-                ChildNode = xDoc.CreateElement("EndPointX");
+                ChildNode = xDoc.CreateElement("EndX");
                 ChildNode.InnerText = pattenFormatForXml.EndX[count].ToString();
                 Element.AppendChild(ChildNode);
 
-                ChildNode = xDoc.CreateElement("EndPointY");
+                ChildNode = xDoc.CreateElement("EndY");
                 ChildNode.InnerText = pattenFormatForXml.EndY[count].ToString();
                 Element.AppendChild(ChildNode);
             }

@@ -198,7 +198,7 @@ namespace FuncMethodCmd
                     {
                         if (PointLog[j].number == i)
                         {
-                            time = PointLog[j].time;
+                            time = (long)PointLog[j].time;
                         }
                     }
                 }

@@ -7,13 +7,8 @@ using System.Drawing;
 using Microsoft.Win32;
 using System.Windows.Forms;
 
-using CommonDefine;
-using CommonDefine.v390H1;
 using CommonExt;
 
-using ThirdPartyDriver_Ilitek_UsbHid;
-using Definitions;
-using FuncExt;
 
 namespace FuncMethodCmd
 {

@@ -5,8 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using ThirdPartyTool;
-using Welrovik_Ctrl;
 using CommonExt;
 using System.Runtime.InteropServices;
 using System.IO.Ports;
@@ -16,10 +14,7 @@ using NPOI.HSSF.Util;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
 using Microsoft.Win32;
-using UtilityExt;
-using DigitalPenProtocol;
 using System.Runtime.CompilerServices;
-using NPOI.XWPF.UserModel;
 using System.Media;
 using System.Management;
 
@@ -502,8 +497,8 @@ namespace FuncMethodCmd
                                 sheet.GetRow(i + count).GetCell(0).CellStyle = cellStyle_2_2;
                                 sheet.GetRow(i + count).CreateCell(1).CellStyle = cellStyle_2_2;
 
-                                CellRangeAddress region3_3 = new CellRangeAddress(i + count, i + count, 2, 3);
-                                sheet.AddMergedRegion(region3_3);
+                                CellRangeAddress region3_3_Value = new CellRangeAddress(i + count, i + count, 2, 3);
+                                sheet.AddMergedRegion(region3_3_Value);
                                 sheet.GetRow(i + count).CreateCell(2).SetCellValue(CheckList[i].sValue);
                                 sheet.GetRow(i + count).GetCell(2).CellStyle = cellStyle_2_4;
                                 sheet.GetRow(i + count).CreateCell(3).CellStyle = cellStyle_2_4;

@@ -2,12 +2,8 @@ namespace FuncMethodCmd {
     using CyveNex;
     using System.Windows.Forms;
     using System.Drawing;
-    using RBox;
     using System.Drawing.Drawing2D;
-    using Node;
     using Microsoft.Win32;
-    using CommonDefine;
-    using TPT; //Third Party Tool DLL
     using CommonExt;
     using NPOI;
     using NPOI.HSSF.UserModel;
@@ -15,9 +11,6 @@ namespace FuncMethodCmd {
     using System.Drawing.Imaging;
     using LineG = System.Drawing.Drawing2D.LinearGradientBrush;
     using System.Management;
-    using RSA_VAR;
-    using ID30000_VAR;
-    using DuringTest_Func;
     public partial class PanelTestTool    
     {
         /// <summary>

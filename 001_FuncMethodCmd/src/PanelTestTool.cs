@@ -214,8 +214,8 @@ namespace FuncMethodCmd
                       // Adding "target - Y" to Y replaces it, so the row is placed inside the
                       // active area: dAA_Y * row + borderY. For example, with dAA_Y 40 and borderY
                       // 20, row 3 lands at 140.
-                      pfLineStart.Y += (float)m_Panel_LocalVar.PanelTestTool_Var.dAA_Y * patternData.StartY[i] + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY - pfLineStart.Y;
-                      pfLineEnd.Y += (float)m_Panel_LocalVar.PanelTestTool_Var.dAA_Y * patternData.EndY[i] + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY - pfLineEnd.Y;
+                      pfLineStart.Y += (float)((float)m_Panel_LocalVar.PanelTestTool_Var.dAA_Y * patternData.StartY[i] + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY - pfLineStart.Y);
+                      pfLineEnd.Y += (float)((float)m_Panel_LocalVar.PanelTestTool_Var.dAA_Y * patternData.EndY[i] + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY - pfLineEnd.Y);
 
                       drawLinePen = new Pen(Color.LightBlue, dcenterV);
                     }
@@ -281,8 +281,8 @@ namespace FuncMethodCmd
 
                     // This replaces X with the column's position inside the active area: dAA_X *
                     // column + borderX.
-                    pfLineStart.X += (float)m_Panel_LocalVar.PanelTestTool_Var.dAA_X * patternData.StartX[i] + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX - pfLineStart.X;
-                    pfLineEnd.X += (float)m_Panel_LocalVar.PanelTestTool_Var.dAA_X * patternData.EndX[i] + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX - pfLineEnd.X;
+                    pfLineStart.X += (float)((float)m_Panel_LocalVar.PanelTestTool_Var.dAA_X * patternData.StartX[i] + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX - pfLineStart.X);
+                    pfLineEnd.X += (float)((float)m_Panel_LocalVar.PanelTestTool_Var.dAA_X * patternData.EndX[i] + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX - pfLineEnd.X);
                     drawLinePen = new Pen(Color.LightBlue, dcenterH);
                   }
                 }
@@ -352,11 +352,11 @@ namespace FuncMethodCmd
               // its shifted X but gets an active-area Y.
               if (patternData.StartY[i] > 0 && patternData.StartY[i] < (iGridY - 1))
               {
-                pfLineStart.Y += (float)m_Panel_LocalVar.PanelTestTool_Var.dAA_Y * patternData.StartY[i] + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY - pfLineStart.Y;
+                pfLineStart.Y += (float)((float)m_Panel_LocalVar.PanelTestTool_Var.dAA_Y * patternData.StartY[i] + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY - pfLineStart.Y);
               }
               if (patternData.StartX[i] > 0 && patternData.StartX[i] < (iGridX - 1))
               {
-                pfLineStart.X += (float)m_Panel_LocalVar.PanelTestTool_Var.dAA_X * patternData.StartX[i] + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX - pfLineStart.X;
+                pfLineStart.X += (float)((float)m_Panel_LocalVar.PanelTestTool_Var.dAA_X * patternData.StartX[i] + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX - pfLineStart.X);
               }
               if (patternData.StartX[i] == 0 || patternData.StartX[i] == (iGridX - 1) || patternData.StartY[i] == 0 || patternData.StartY[i] == (iGridY - 1))
               {
