@@ -165,15 +165,26 @@ namespace FuncMethodCmd
                         g.FillEllipse(Log.isPass ? Brushes.Green : Brushes.Red, x - 2, y - 2, 4, 4);
                     }
                 }
-                bmp.Save(sBitmap + "_Bitmap.png", ImageFormat.Png);
+                SavePng(bmp, sBitmap + "_Bitmap.png");
             }
             using (Bitmap bmp = GetBackGroundImage(patternData))
             {
-                bmp.Save(sBitmap + "_OriginalBitmap.png", ImageFormat.Png);
+                SavePng(bmp, sBitmap + "_OriginalBitmap.png");
             }
 
             m_Panel_LocalVar.VarPanelTest_Multi.AllPatternTestResultData[PatternData] = m_Panel_LocalVar.VarPanelTest_Multi.TotalLog;
             return m_Panel_LocalVar.VarPanelTest_Multi.TotalLog;
+        }
+
+        /// <summary>
+        /// 存成 PNG (經由 FileStream，路徑與其他 Log 檔相同)
+        /// </summary>
+        static void SavePng(Bitmap bmp, string sFile)
+        {
+            using (FileStream fs = File.Create(sFile))
+            {
+                bmp.Save(fs, ImageFormat.Png);
+            }
         }
     }
 }
