@@ -34,6 +34,9 @@ enum
     CMD_SET_TOUCH_MODE = 0x23,
     CMD_SOFTWARE_RESET = 0x24,
     CMD_NOISE_FREQUENCY = 0x25,
+    CMD_GET_PANEL_INFO = 0x26,
+    CMD_GET_FRAME = 0x27,
+    CMD_GET_POWER = 0x28,
     CMD_GET_BLOCK_CRC = 0x30,
     CMD_ERASE_BLOCK = 0x31,
     CMD_WRITE_FLASH = 0x32,
@@ -190,6 +193,94 @@ static int noise_at(stub_interface *it, int type, int freq, int frame)
     return noise;
 }
 
+/* ---- the panel ---- */
+
+static int panel_x(stub_interface *it)
+{
+    return it->x_channels ? it->x_channels : 20;
+}
+
+static int panel_y(stub_interface *it)
+{
+    return it->y_channels ? it->y_channels : 12;
+}
+
+/* Whether "x,y;x,y" lists the node. */
+static int node_listed(const char *list, int x, int y)
+{
+    int nx, ny, n;
+
+    while (sscanf(list, "%d,%d%n", &nx, &ny, &n) == 2)
+    {
+        if (nx == x && ny == y)
+            return 1;
+        list += n;
+        if (*list == ';')
+            list++;
+    }
+    return 0;
+}
+
+/* Whether "X3;Y5" lists the line. */
+static int line_listed(const char *list, char axis, int i)
+{
+    char a;
+    int n, len;
+
+    while (sscanf(list, " %c%d%n", &a, &n, &len) == 2)
+    {
+        if ((a == axis || a == axis + 32) && n == i)
+            return 1;
+        list += len;
+        if (*list == ';')
+            list++;
+    }
+    return 0;
+}
+
+/* The mutual raw value of a node; y == Y gives key x. Open nodes read low, a weak area lower. */
+static int raw_value(stub_interface *it, int x, int y)
+{
+    int x0, y0, x1, y1, v;
+
+    if (y == panel_y(it))
+        return 3000 + 5 * x;
+    if (node_listed(it->open_nodes, x, y))
+        return 150;
+    v = 3000 + (x * 7 + y * 13) % 41 - 20;
+    if (sscanf(it->weak_area, "%d,%d,%d,%d", &x0, &y0, &x1, &y1) == 4 && x >= x0 && x <= x1 && y >= y0 && y <= y1)
+        v -= 600;
+    return v;
+}
+
+/* One value of a frame (see CommonExt Command.FrameType), -1 past its end. */
+static int frame_value(stub_interface *it, int type, int index, int i)
+{
+    int X = panel_x(it), Y = panel_y(it);
+
+    switch (type)
+    {
+    case 0: /* a raw row; row Y holds the keys */
+        if (index > Y || i >= ((index == Y) ? it->keys : X))
+            return -1;
+        return raw_value(it, i, index);
+    case 1: /* short test, X channels */
+    case 2: /* short test, Y channels */
+    case 4: /* leakage, X channels */
+    case 5: /* leakage, Y channels */
+        if (i >= ((type == 1 || type == 4) ? X : Y))
+            return -1;
+        if (line_listed(it->short_lines, (type == 1 || type == 4) ? 'X' : 'Y', i))
+            return (type < 4) ? 800 : 805;
+        return 20 + (i * 3) % 7 + ((type == 2 || type == 5) ? 2 : 0) + ((type >= 4) ? 5 : 0);
+    case 3: /* peak-to-peak noise of a row */
+        if (index >= Y || i >= X)
+            return -1;
+        return node_listed(it->noisy_nodes, i, index) ? 180 : 6 + (i + 2 * index) % 5;
+    }
+    return -1;
+}
+
 /* Runs one command; the answer's data go to out, their count to *len. Returns the status. */
 static int device_command(stub_interface *it, device_state *d, const unsigned char *in, unsigned char *out, int *len)
 {
@@ -248,6 +339,31 @@ static int device_command(stub_interface *it, device_state *d, const unsigned ch
         *len = 4;
         return 0;
     }
+    case CMD_GET_PANEL_INFO:
+        out[0] = (unsigned char)panel_x(it);
+        out[1] = (unsigned char)panel_y(it);
+        out[2] = (unsigned char)it->keys;
+        *len = 3;
+        return 0;
+    case CMD_GET_FRAME:
+        for (i = 0; i < 28; i++)
+        {
+            int v = frame_value(it, in[1], in[2], i);
+            if (v < 0)
+                break;
+            out[2 * i] = (unsigned char)v;
+            out[2 * i + 1] = (unsigned char)(v >> 8);
+        }
+        *len = 2 * i;
+        return (i == 0) ? 1 : 0;
+    case CMD_GET_POWER:
+        out[0] = 0xA5;
+        out[1] = (unsigned char)it->lvd_flag;
+        out[2] = (unsigned char)(it->lvd_level ? it->lvd_level : 3);
+        out[3] = (unsigned char)(it->target_vol ? it->target_vol : 33);
+        out[4] = (unsigned char)it->retry;
+        *len = 5;
+        return 0;
     case CMD_GET_BLOCK_CRC:
     {
         unsigned crc;

@@ -12,6 +12,9 @@
  *   IC, FirmwareVersion, TuningVersion, Protocol   the firmware information of a device that
  *                 has no state file yet
  *   NoiseFreq     the frequency (kHz) where the panel picks up noise
+ *   XChannels, YChannels, Keys   the panel (20 x 12, no keys when not given)
+ *   OpenNodes, NoisyNodes ("x,y;x,y"), ShortLines ("X3;Y5"), WeakArea ("x0,y0,x1,y1")   its faults
+ *   LVDFlag, LVDLevel, TargetVol, Retry   what its power rail reports
  * The config is read anew at every scan and open, so a change between scans is a plug-in or
  * plug-out. What a device answers to the program's commands is in device.c.
  */
@@ -154,6 +157,17 @@ static void load_interfaces(info_set *set)
         it->tuning_version = value_of(&f, start, end, "TuningVersion");
         it->protocol = number_of(&f, start, end, "Protocol");
         it->noise_freq = number_of(&f, start, end, "NoiseFreq");
+        it->x_channels = number_of(&f, start, end, "XChannels");
+        it->y_channels = number_of(&f, start, end, "YChannels");
+        it->keys = number_of(&f, start, end, "Keys");
+        it->open_nodes = value_of(&f, start, end, "OpenNodes");
+        it->noisy_nodes = value_of(&f, start, end, "NoisyNodes");
+        it->short_lines = value_of(&f, start, end, "ShortLines");
+        it->weak_area = value_of(&f, start, end, "WeakArea");
+        it->lvd_flag = number_of(&f, start, end, "LVDFlag");
+        it->lvd_level = number_of(&f, start, end, "LVDLevel");
+        it->target_vol = number_of(&f, start, end, "TargetVol");
+        it->retry = number_of(&f, start, end, "Retry");
         it->device = NULL;
         state = value_of(&f, start, end, "State");
         it->state_path = malloc(strlen(folder) + strlen(state) + 1);
@@ -176,6 +190,10 @@ static void free_interface(stub_interface *it)
     free(it->ic);
     free(it->firmware_version);
     free(it->tuning_version);
+    free(it->open_nodes);
+    free(it->noisy_nodes);
+    free(it->short_lines);
+    free(it->weak_area);
 }
 
 static void free_set(info_set *set)

@@ -166,6 +166,41 @@ namespace FuncMethodCmd
             avg = data[2] | (data[3] << 8);
             return true;
         }
+
+        /// <summary>
+        /// 讀面板的 channel 數與 key 數
+        /// </summary>
+        public bool GetPanelInfo(out int x, out int y, out int key)
+        {
+            byte[] data = SendCommand(Command.CMD.GetPanelInfo);
+            x = y = key = 0;
+            if (data == null || data.Length < 3)
+                return false;
+            x = data[0];
+            y = data[1];
+            key = data[2];
+            return true;
+        }
+
+        /// <summary>
+        /// 讀 frame 的一列，失敗回傳 null
+        /// </summary>
+        public int[] GetFrame(Command.FrameType type, int index)
+        {
+            byte[] data = SendCommand(Command.CMD.GetFrame, (byte)type, (byte)index);
+            if (data == null)
+                return null;
+            return Enumerable.Range(0, data.Length / 2).Select(i => (int)(short)(data[2 * i] | (data[2 * i + 1] << 8))).ToArray();
+        }
+
+        /// <summary>
+        /// 讀電源：[header, VDD33 LVD flag, LVD level, target voltage, retry]，失敗回傳 null
+        /// </summary>
+        public byte[] GetPower()
+        {
+            byte[] data = SendCommand(Command.CMD.GetPower);
+            return (data != null && data.Length >= 5) ? data : null;
+        }
         #endregion
 
         #region Flash

@@ -18,6 +18,13 @@ namespace FuncMethodCmd
             /// tpl 範本的比對工具，vbDecodePTL 依 IC 換成 V3 或 V6
             /// </summary>
             public TuningCompareTool CompareTool;
+            /// <summary>
+            /// 裝置
+            /// </summary>
+            public DeviceMain _DeviceMain = new DeviceMain();
+            public PaintTool _PaintTool = new PaintTool();
+            public CDCTool _CDCTool_ = new CDCTool();
+            public Method_CMD m_Method_CMD = new Method_CMD();
 
             public Globe_T()
             {

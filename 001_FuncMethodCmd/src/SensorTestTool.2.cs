@@ -9,13 +9,8 @@ using GBV = CommonExt.StaticVar;
 using ThirdPartyTools;
 using CommonExt;
 using System.IO;
-using WELROVIK_UPDATE;
-using HidCmdTest;
-using CommonFlow;
-using GenCRC;
 using GenLog;
 using System.Drawing.Printing;
-using Welrovik_CDCTool;
 
 namespace FuncMethodCmd
 {

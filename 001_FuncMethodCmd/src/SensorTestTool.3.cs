@@ -7,10 +7,7 @@ using System.Runtime.InteropServices;
 using Microsoft.Win32;
 
 using CommonExt;
-using GBV;
 using ThirdPartyTools;
-using _DM = CommonFlow.DownloadMp;
-using _IHL = CommonFlow.ReadCheckIHex;
 
 using System.Drawing;
 using System.Text.RegularExpressions;
@@ -285,7 +282,7 @@ namespace FuncMethodCmd
                 testResult.DT_ReportArr[idx] = new DataTable();
                 // Page names had the "Uniformity_" prefix stripped, so it is added back to parse
                 // the enum value.
-                Uniformity_TestItems item = (Uniformity_TestItems)Enum.Parse(typeof(Uniformity_TestItems), String.Format("Uniformity_{0}", testResult.ReportPageName[idx]));
+                Uniformity_TestItems item = (Uniformity_TestItems)Enum.Parse(typeof(Uniformity_TestItems), testResult.ReportPageName[idx]);
                 switch (item)
                 {
                     case Uniformity_TestItems.MAX_Index:
@@ -373,7 +370,7 @@ namespace FuncMethodCmd
 
             for (int idx = 0; idx < testResult.iResultCnts; idx++)
             {
-                Uniformity_TestItems _item = (Uniformity_TestItems)Enum.Parse(typeof(Uniformity_TestItems), String.Format("Uniformity_{0}", testResult.ReportPageName[idx]));
+                Uniformity_TestItems _item = (Uniformity_TestItems)Enum.Parse(typeof(Uniformity_TestItems), testResult.ReportPageName[idx]);
 
                 // The spec key is the item name minus its last four characters plus "_En". This
                 // relies on every item name ending in a four-character suffix.

@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Text.RegularExpressions;
 using CommonExt;
 using CyveNex;
@@ -129,7 +130,7 @@ namespace ITS_Console
         public int Action(string[] args, console_ctl cmd)
         {
             bool b_info = false, b_getmode = false, b_sw_rst = false, b_check_fw = false;
-            string str_chkic = null, str_touch = null, str_nf = null, str_nf_type = null, str_nf_cnt = null;
+            string str_chkic = null, str_touch = null, str_nf = null, str_nf_type = null, str_nf_cnt = null, str_profile = null;
             cmd.mode = -1;
 
             foreach (string arg in args)
@@ -164,6 +165,8 @@ namespace ITS_Console
                     str_nf_type = str.Substring(9);
                 else if (str.StartsWith("/nf_cnt="))
                     str_nf_cnt = str.Substring(8);
+                else if (str.StartsWith("/sensortest:"))
+                    str_profile = arg.Substring(12).Trim('"');
                 else if (str.StartsWith("/delay="))
                     int.TryParse(str.Substring(7), out cmd.i_delay_time);
             }
@@ -186,12 +189,13 @@ namespace ITS_Console
             }
 
             bool b_device = b_info || b_getmode || b_sw_rst || b_check_fw || str_chkic != null || cmd.str_cmd != null || cmd.mode >= 0
-                || str_touch != null || noise != null || !string.IsNullOrEmpty(cmd.upgrade.hex);
+                || str_touch != null || noise != null || !string.IsNullOrEmpty(cmd.upgrade.hex) || str_profile != null;
             // Runs with no device command (usage, log settings) need no device.
             if (!b_device)
                 return (int)ErrorCodes.ITS_ERR_NO_NG;
 
-            DeviceMain device = OpenDevice(cmd);
+            int iDev;
+            DeviceMain device = OpenDevice(cmd, out iDev);
             if (device == null)
             {
                 Print("Error: no device was found\r\n");
@@ -203,6 +207,8 @@ namespace ITS_Console
                 int ret = (int)DoDeviceCommands(device, cmd, b_info, b_getmode, b_sw_rst, str_chkic, str_touch, noise);
                 if (ret == (int)ErrorCodes.ITS_ERR_NO_NG && (b_check_fw || !string.IsNullOrEmpty(cmd.upgrade.hex)))
                     ret = Upgrade(device, cmd.upgrade, b_check_fw);
+                if (ret == (int)ErrorCodes.ITS_ERR_NO_NG && str_profile != null)
+                    ret = (int)SensorTest(device, iDev, str_profile);
                 return ret;
             }
             finally
@@ -216,8 +222,9 @@ namespace ITS_Console
         /// </summary>
         /// <param name="cmd"></param>
         /// <returns></returns>
-        DeviceMain OpenDevice(console_ctl cmd)
+        DeviceMain OpenDevice(console_ctl cmd, out int iDev)
         {
+            iDev = -1;
             // /delay= waits before the scan.
             if (cmd.i_delay_time > 0)
                 new DynamicTool().Delay_ms(cmd.i_delay_time);
@@ -226,8 +233,9 @@ namespace ITS_Console
             Static_HID.EnumDevice(0);
             Static_HID.SyncMaiDevInfoBuff(DevSyncStatus.AddDev);
 
-            foreach (USBHID_DATA dev in StaticVar.lsMain_USBDevInfo)
+            for (iDev = 0; iDev < StaticVar.lsMain_USBDevInfo.Length; iDev++)
             {
+                USBHID_DATA dev = StaticVar.lsMain_USBDevInfo[iDev];
                 if (string.IsNullOrEmpty(dev.strDevPath) || (cmd.upgrade.us_pid != 0 && dev.usPID != cmd.upgrade.us_pid))
                     continue;
 
@@ -402,6 +410,24 @@ namespace ITS_Console
             }
             Print("Upgrade done: {0} block(s) written{1}\r\n", lsWrite.Count, (lsWrite.Count == 0) ? "" : " (" + string.Join(",", lsWrite) + ")");
             return (int)ErrorCodes.ITS_ERR_NO_NG;
+        }
+
+        /// <summary>
+        /// 感測測試 (/SensorTest:profile)：報表寫入 Log 的資料夾 (沒有時為目前路徑)，每個項目都通過才成功
+        /// </summary>
+        ErrorCodes SensorTest(DeviceMain device, int iDev, string strProfile)
+        {
+            if (!File.Exists(strProfile))
+            {
+                Print("Error: the profile {0} does not exist\r\n", strProfile);
+                return ErrorCodes.ITS_ERR_OTHERS_NG;
+            }
+            GBV gbv = new GBV();
+            gbv.Globe_Multi._DeviceMain = device;
+            string strReport = Path.Combine(string.IsNullOrEmpty(m_cmd.str_log_path) ? Directory.GetCurrentDirectory() : m_cmd.str_log_path, string.Format("SensorTest_{0}.csv", DateTime.Now.ToString("yyyy_MM_dd_HH_mm_ss")));
+            bool bPass = new SensorTestTool(gbv, iDev).SensorTest(strProfile, strReport);
+            Print("Sensor test: {0}\r\n", bPass ? "PASS" : "FAIL");
+            return bPass ? ErrorCodes.ITS_ERR_NO_NG : ErrorCodes.ITS_ERR_OTHERS_NG;
         }
 
         /// <summary>

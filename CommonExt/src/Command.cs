@@ -48,6 +48,18 @@ namespace CommonExt
             /// </summary>
             NoiseFrequency = 0x25,
             /// <summary>
+            /// 讀面板資訊：回傳 [X channels, Y channels, keys]
+            /// </summary>
+            GetPanelInfo = 0x26,
+            /// <summary>
+            /// 讀 frame 的一列：[FrameType, 列] 回傳每個值 2 bytes LE (最多 28 個)
+            /// </summary>
+            GetFrame = 0x27,
+            /// <summary>
+            /// 讀電源：回傳 [header 0xA5, VDD33 LVD flag, LVD level, target voltage, retry]
+            /// </summary>
+            GetPower = 0x28,
+            /// <summary>
             /// 讀 flash block 的 CRC：[block] 回傳 [CRC (2 bytes LE)]
             /// </summary>
             GetBlockCRC = 0x30,
@@ -63,6 +75,31 @@ namespace CommonExt
             /// 讀 flash：[位址 (4 bytes LE), 長度 (最多 READ_LEN)] 回傳資料
             /// </summary>
             ReadFlash = 0x33,
+        }
+
+        /// <summary>
+        /// GetFrame 的 frame
+        /// </summary>
+        public enum FrameType : byte
+        {
+            /// <summary>
+            /// mutual raw data 的一列 (列 Y 為 key)
+            /// </summary>
+            Raw = 0,
+            /// <summary>
+            /// 短路測試 (self) 的 X、Y channels
+            /// </summary>
+            ShortX = 1,
+            ShortY = 2,
+            /// <summary>
+            /// 一列各點的 peak-to-peak 雜訊
+            /// </summary>
+            P2P = 3,
+            /// <summary>
+            /// 漏電 (V3 短路測試) 的 X、Y channels
+            /// </summary>
+            LeakX = 4,
+            LeakY = 5,
         }
 
         /// <summary>

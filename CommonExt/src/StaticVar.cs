@@ -57,6 +57,11 @@ namespace CommonExt
         /// </summary>
         public static IntPtr MainFormHandle = IntPtr.Zero;
 
+        /// <summary>
+        /// 短路測試報表顯示電阻值
+        /// </summary>
+        public static bool bReportShowResistance = false;
+
         private static object m_LogLock = new object();
         private static StreamWriter m_LogWriter = null;
         private static bool m_bShow = false;
