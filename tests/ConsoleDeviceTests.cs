@@ -188,7 +188,7 @@ namespace ITS.Tests
                 Assert.Equal(Code(ErrorCodes.ITS_ERR_NOISE_FRQ_FRAME_CNT_NG), run.Run("/nf=100,120,10", "/nf_cnt=0"));
                 Assert.Equal(Code(ErrorCodes.ITS_ERR_NOISE_FRQ_PEN_SIGNAL_NG), run.Run("/nf_type=pen", "/nf=100,120,10,9,MPP"));
                 Assert.Equal(Code(ErrorCodes.ITS_ERR_NOISE_FRQ_PEN_TYPE_EMPTY), run.Run("/nf_type=pen", "/nf=100,120,10,2,"));
-                Assert.Contains("pen type of noise frequency is empty", run.Output);
+                Assert.Contains("Error: the pen type is empty", run.Output);
             }
         }
     }

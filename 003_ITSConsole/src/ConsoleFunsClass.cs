@@ -183,7 +183,7 @@ namespace ITS_Console
                 ErrorCodes nf_ret = NoiseScan.Parse(str_nf, str_nf_type, str_nf_cnt, out noise);
                 if (nf_ret != ErrorCodes.ITS_ERR_NO_NG)
                 {
-                    Print("Error: {0}", EnumTool.GetEnumDescription(nf_ret));
+                    Print("Error: {0}\r\n", noise.Error);
                     return (int)nf_ret;
                 }
             }

@@ -19,6 +19,10 @@ namespace ITS_Console
         public int Frames = 10;
         public int PenSignal = 0;
         public string PenType = "";
+        /// <summary>
+        /// 參數錯誤的說明
+        /// </summary>
+        public string Error = "";
         #endregion
 
         /// <summary>
@@ -51,32 +55,38 @@ namespace ITS_Console
                     range_err = ErrorCodes.ITS_ERR_NOISE_FRQ_SELF_PARAMS_NUMBERS_NG;
                     break;
                 default:
-                    return ErrorCodes.ITS_ERR_NOISE_FRQ_TYPE_NG;
+                    return scan.Fail(ErrorCodes.ITS_ERR_NOISE_FRQ_TYPE_NG, "/nf_type= takes sine, swcap, self or pen");
             }
 
             string[] values = (str_nf ?? "").Split(',');
             int[] freq = new int[3];
             if (values.Length != ((scan.Type == NoiseType.Pen) ? 5 : 3) || !Enumerable.Range(0, 3).All(i => int.TryParse(values[i], out freq[i])))
-                return ErrorCodes.ITS_ERR_NOISE_FRQ_PARAMS_NUMBERS_NG;
+                return scan.Fail(ErrorCodes.ITS_ERR_NOISE_FRQ_PARAMS_NUMBERS_NG, "/nf= takes start,end,step (pen: and signal,pen type)");
             scan.Start = freq[0];
             scan.End = freq[1];
             scan.Step = freq[2];
             if (scan.Start < iMin || scan.End > iMax || scan.Start > scan.End || scan.Step <= 0)
-                return range_err;
+                return scan.Fail(range_err, string.Format("/nf= of {0} takes {1}~{2} kHz, start <= end, step > 0", scan.Type, iMin, iMax));
 
             if (scan.Type == NoiseType.Pen)
             {
                 if (!int.TryParse(values[3], out scan.PenSignal) || scan.PenSignal < 1 || scan.PenSignal > 4)
-                    return ErrorCodes.ITS_ERR_NOISE_FRQ_PEN_SIGNAL_NG;
+                    return scan.Fail(ErrorCodes.ITS_ERR_NOISE_FRQ_PEN_SIGNAL_NG, "the pen signal takes 1~4");
                 scan.PenType = values[4].Trim();
                 if (scan.PenType.Length == 0)
-                    return ErrorCodes.ITS_ERR_NOISE_FRQ_PEN_TYPE_EMPTY;
+                    return scan.Fail(ErrorCodes.ITS_ERR_NOISE_FRQ_PEN_TYPE_EMPTY, "the pen type is empty");
             }
 
             if (str_nf_cnt != null && (!int.TryParse(str_nf_cnt, out scan.Frames) || scan.Frames < 1 || scan.Frames > 255))
-                return ErrorCodes.ITS_ERR_NOISE_FRQ_FRAME_CNT_NG;
+                return scan.Fail(ErrorCodes.ITS_ERR_NOISE_FRQ_FRAME_CNT_NG, "/nf_cnt= takes 1~255");
 
             return ErrorCodes.ITS_ERR_NO_NG;
+        }
+
+        ErrorCodes Fail(ErrorCodes code, string strError)
+        {
+            Error = strError;
+            return code;
         }
 
         /// <summary>
