@@ -47,10 +47,10 @@ namespace ITS.Tests
         }
 
         /// <summary>The controller of the console tests: TC2510 on a USB port, its state in controller.state.</summary>
-        public void AddController(ushort pid = 0x0001, string ic = "TC2510", string port = "PCIROOT(0)#PCI(1400)#USBROOT(0)#USB(2)", string state = "controller.state", string extra = "")
+        public void AddController(ushort pid = 0x0001, string ic = "TC2510", string port = "PCIROOT(0)#PCI(1400)#USBROOT(0)#USB(2)", string state = "controller.state", string extra = "", int protocol = 6)
         {
             Add(UsbPath(0x1B2A, pid, "7&" + pid.ToString("x") + "&0&0000"), pid: pid, port: port, state: state);
-            File.AppendAllText(Config, "IC=" + ic + "\r\nFirmwareVersion=06.00.01.00\r\nTuningVersion=06.00.00.01\r\nProtocol=6\r\n" + extra);
+            File.AppendAllText(Config, "IC=" + ic + "\r\nFirmwareVersion=06.00.01.00\r\nTuningVersion=06.00.00.01\r\nProtocol=" + protocol + "\r\n" + extra);
         }
 
         /// <summary>The device's state file, as the stand-in keeps it.</summary>

@@ -69,6 +69,22 @@ namespace ITS.Tests
         }
 
         [Fact]
+        public void ShortTest_OfAV3Ic_ReportsLeakageAndItsDifference()
+        {
+            using (EmulatedDevices devices = new EmulatedDevices())
+            using (ConsoleRun run = new ConsoleRun())
+            {
+                devices.AddController(extra: "ShortLines=Y2;X0\r\n", protocol: 3);
+                string[] report = RunSensorTest(run, ConsoleRun.Code(ErrorCodes.ITS_ERR_OTHERS_NG));
+                Assert.Equal(new[] { "Short Test" }, Failed(report));
+                Assert.Contains(report, x => x.StartsWith("X_SLK,*800,23,26,"));
+                Assert.Contains(report, x => x.StartsWith("X_LK,*805,28,31,"));
+                Assert.Contains(report, x => x.StartsWith("X_Diff,5,5,5,"));
+                Assert.Contains(report, x => x.StartsWith("Y_SLK,22,25,*800,"));
+            }
+        }
+
+        [Fact]
         public void WrongIcOrFirmware_FailsTheVerifyItems()
         {
             using (EmulatedDevices devices = new EmulatedDevices())
