@@ -63,11 +63,8 @@ namespace ITS.Tests
             {
                 devices.AddController();
                 Stopwatch watch = Stopwatch.StartNew();
-                run.Run("/i");
-                long plain = watch.ElapsedMilliseconds;
-                watch.Restart();
                 Assert.Equal(0, run.Run("/delay=2000", "/i"));
-                Assert.True(watch.ElapsedMilliseconds >= plain + 1500, string.Format("{0} ms against {1} ms", watch.ElapsedMilliseconds, plain));
+                Assert.True(watch.ElapsedMilliseconds >= 2000, string.Format("{0} ms", watch.ElapsedMilliseconds));
             }
         }
 
