@@ -169,6 +169,9 @@ namespace FuncMethodCmd
                 if (!device.GetPanelInfo(out X, out Y, out key))
                     return null;
                 Func<string, bool> enabled = item => profile.IniReadBool("TestItem", item, false);
+                // The IC's firmware information, read once for the items that need it (null when it does not answer).
+                Hex_Processor.DecodeHexInfo_T info;
+                device.GetICInfo(out info);
                 log_write(4, "Sensor test: panel {0} x {1}, {2} keys", X, Y, key);
 
                 if (on_get_edid != null)
@@ -177,11 +180,11 @@ namespace FuncMethodCmd
                     log_write(4, "EDID: {0} (0x{1:X8})", on_get_edid(ref edid, IntPtr.Zero), edid);
                 }
                 if (enabled("IC_Verify"))
-                    Report(report, TestItemNameDefine.CID_PID_Verify, ICVerify(device, dev, profile, X, Y));
+                    Report(report, TestItemNameDefine.CID_PID_Verify, ICVerify(info, dev, profile, X, Y));
                 if (enabled("FW_Verify"))
-                    Report(report, TestItemNameDefine.FW_ICVerify, FWVerify(device, profile));
+                    Report(report, TestItemNameDefine.FW_ICVerify, FWVerify(device, info, profile));
                 if (enabled("FW_Fixed"))
-                    Report(report, TestItemNameDefine.FWFixed, Step(ParsingReportSpecItemIndex.FWFixedTest, () => FWFixed(device, profile)));
+                    Report(report, TestItemNameDefine.FWFixed, Step(ParsingReportSpecItemIndex.FWFixedTest, () => FWFixed(device, info, profile)));
                 if (enabled("Power_Test"))
                     PowerTest(device, profile, report);
                 if (enabled("PwrTrack_Test"))
@@ -191,7 +194,7 @@ namespace FuncMethodCmd
                 if (enabled("Open_Test"))
                     Report(report, TestItemNameDefine.IC_Open, Step(ParsingReportSpecItemIndex.OpenTest, () => Open(raw, X, Y, key, profile)));
                 if (enabled("Short_Test"))
-                    Report(report, TestItemNameDefine.ShortTest, Step(ParsingReportSpecItemIndex.ShortTest, () => Short(device, dev, X, Y, key, profile)));
+                    Report(report, TestItemNameDefine.ShortTest, Step(ParsingReportSpecItemIndex.ShortTest, () => Short(device, info, X, Y, key, profile)));
                 if (enabled("MicroOpen_Test"))
                     Report(report, TestItemNameDefine.MicroOpen, Step(ParsingReportSpecItemIndex.MicroOpenTest, () => MicroOpen(raw, X, Y, profile)));
                 if (enabled("Uniformity_Test"))
@@ -202,10 +205,8 @@ namespace FuncMethodCmd
             }
 
             #region Items
-            static bool ICVerify(DeviceMain device, USBHID_DATA dev, INI_Tool profile, int X, int Y)
+            static bool ICVerify(Hex_Processor.DecodeHexInfo_T info, USBHID_DATA dev, INI_Tool profile, int X, int Y)
             {
-                Hex_Processor.DecodeHexInfo_T info;
-                device.GetICInfo(out info);
                 ic_verify_result result = new ic_verify_result();
                 string strName = (info == null) ? "" : info.McuName, strInterface = dev.bIsHID_Over_I2C ? "I2C" : "USB", strPid = string.Format("0x{0:X4}", dev.usPID);
                 result.ic_name = strName.ToCharArray();
@@ -225,7 +226,7 @@ namespace FuncMethodCmd
             /// <summary>
             /// Each flash block's CRC of the IC against the profile's hex file.
             /// </summary>
-            static bool FWVerify(DeviceMain device, INI_Tool profile)
+            static bool FWVerify(DeviceMain device, Hex_Processor.DecodeHexInfo_T info, INI_Tool profile)
             {
                 Hex_Processor hex = new Hex_Processor();
                 string strErr;
@@ -234,7 +235,7 @@ namespace FuncMethodCmd
                     log_write(0, "FW verify: {0}", strErr);
                 DynamicTool MyTool = new DynamicTool();
                 fw_verify_result result = new fw_verify_result();
-                result.crc = BlockCRC(device, out result.fw_ver);
+                result.crc = BlockCRC(device, info, out result.fw_ver);
                 result.block_num = (uint)result.crc.Length;
                 result.is_pass = bHex && result.crc.Length == Hex_Processor.FLASH_SIZE / Hex_Processor.BLOCK_SIZE
                     && Enumerable.Range(0, result.crc.Length).All(b => result.crc[b] == MyTool.ReturnCRC16_byRange(hex.m_Image, (uint)(b * Hex_Processor.BLOCK_SIZE), Hex_Processor.BLOCK_SIZE));
@@ -245,20 +246,19 @@ namespace FuncMethodCmd
             /// <summary>
             /// The IC's firmware version against the profile's.
             /// </summary>
-            static bool FWFixed(DeviceMain device, INI_Tool profile)
+            static bool FWFixed(DeviceMain device, Hex_Processor.DecodeHexInfo_T info, INI_Tool profile)
             {
                 fw_fixed_result result = new fw_fixed_result();
-                result.crc = BlockCRC(device, out result.fw_ver);
+                result.crc = BlockCRC(device, info, out result.fw_ver);
                 result.block_num = (uint)result.crc.Length;
                 result.is_pass = string.Join(".", result.fw_ver.Select(x => x.ToString("X2"))) == profile.IniReadValue("FW_Fixed", "Version", "");
                 on_fw_fixed?.Invoke(ref result, IntPtr.Zero);
                 return result.is_pass;
             }
 
-            static uint[] BlockCRC(DeviceMain device, out byte[] fw_ver)
+            static uint[] BlockCRC(DeviceMain device, Hex_Processor.DecodeHexInfo_T info, out byte[] fw_ver)
             {
-                Hex_Processor.DecodeHexInfo_T info;
-                fw_ver = device.GetICInfo(out info) ? info.ArrCodeVersion : new byte[4];
+                fw_ver = (info != null) ? info.ArrCodeVersion : new byte[4];
                 List<uint> crc = new List<uint>();
                 uint value;
                 for (int block = 0; block < Hex_Processor.FLASH_SIZE / Hex_Processor.BLOCK_SIZE && device.GetBlockCRC(block, out value); block++)
@@ -328,11 +328,10 @@ namespace FuncMethodCmd
             /// <summary>
             /// Every channel's self value at most Max; V3 ICs also give their leakage and its difference.
             /// </summary>
-            static bool Short(DeviceMain device, USBHID_DATA dev, int X, int Y, int key, INI_Tool profile)
+            static bool Short(DeviceMain device, Hex_Processor.DecodeHexInfo_T info, int X, int Y, int key, INI_Tool profile)
             {
                 int iMax = profile.IniReadInt("Short_Test", "Max", 100);
-                Hex_Processor.DecodeHexInfo_T info;
-                short_test_result result = new short_test_result { X = X, Y = Y, key = key, is_v3 = device.GetICInfo(out info) && !info.bIsV6 };
+                short_test_result result = new short_test_result { X = X, Y = Y, key = key, is_v3 = info != null && !info.bIsV6 };
                 result.x_slk = device.GetFrame(Command.FrameType.ShortX, 0) ?? new int[X];
                 result.y_slk = device.GetFrame(Command.FrameType.ShortY, 0) ?? new int[Y];
                 result.x_lk = result.is_v3 ? (device.GetFrame(Command.FrameType.LeakX, 0) ?? new int[X]) : new int[X];
