@@ -27,7 +27,7 @@ namespace ITS.Tests
             ITS_Directory.Setting_INI = Path.Combine(Folder, "Setting.ini");
             File.WriteAllText(ITS_Directory.Setting_INI, "[HID_OVER_I2C]\r\nManual_Assignment=" + manualAssignment + "\r\n");
             Static_HID.m_Report_ID = new Dictionary<REPORT_ID, DEV_FEATURE_DESCRIPT> { { REPORT_ID.FW_CMD, new DEV_FEATURE_DESCRIPT { ID = 3, Length = 64 } } };
-            StaticVar.lsMain_USBDevInfo = Enumerable.Repeat(new USBHID_DATA { UI_Idx = -1 }, 8).ToArray();
+            StaticVar.lsMain_USBDevInfo = Enumerable.Repeat(new USBHID_DATA { UI_Idx = -1, Port_Info = { Port_Chain = string.Empty } }, 8).ToArray();
         }
 
         /// <summary>A USB interface path: \\?\hid#vid_xxxx&amp;pid_yyyy&amp;col01#instance#{guid}.</summary>

@@ -103,6 +103,44 @@ namespace ITS.Tests
         }
 
         [Fact]
+        public void HidOverI2cDevice_HasASlotOfItsOwnBesideUsbDevices()
+        {
+            using (EmulatedDevices devices = new EmulatedDevices())
+            {
+                string usb = EmulatedDevices.UsbPath(0x1B2A, 0x0001, "7&aa&0&0000");
+                devices.Add(I2cPath, pid: 0x0002, hardwareId: @"ACPI\VEN_ABCD&DEV_0001", compatibleId: "PNP0C50");
+                Static_HID.EnumDevice(0);
+                Static_HID.SyncMaiDevInfoBuff(DevSyncStatus.AddDev);
+                Assert.Equal(0, StaticVar.lsMain_USBDevInfo[0].UI_Idx);
+
+                // A USB device that comes takes a free slot, not the I2C device's.
+                devices.Add(usb, port: PortA);
+                Static_HID.EnumDevice(0);
+                Static_HID.SyncMaiDevInfoBuff(DevSyncStatus.AddDev);
+                Assert.Equal(new[] { I2cPath, usb }, StaticVar.lsMain_USBDevInfo.Take(2).Select(x => x.strDevPath));
+                Assert.Equal(new[] { 0, 1 }, StaticVar.lsMain_USBDevInfo.Take(2).Select(x => x.UI_Idx));
+                Static_HID.EnumDevice(0);
+                Assert.Equal(DevEnumResult.NoDevChange, Static_HID.JudgeEnumDeviceResult());
+
+                devices.Clear();
+                devices.Add(usb, port: PortA);
+                Static_HID.EnumDevice(0);
+                Assert.Equal(DevEnumResult.DevPlugOut, Static_HID.JudgeEnumDeviceResult());
+                Static_HID.SyncMaiDevInfoBuff(DevSyncStatus.RemoveDev);
+                Assert.Equal(new[] { usb }, StaticVar.lsMain_USBDevInfo.Where(x => !string.IsNullOrEmpty(x.strDevPath)).Select(x => x.strDevPath));
+
+                // After every device has gone, the I2C device that comes back gets a UI index again.
+                devices.Clear();
+                Static_HID.EnumDevice(0);
+                Static_HID.SyncMaiDevInfoBuff(DevSyncStatus.RemoveDev);
+                devices.Add(I2cPath, pid: 0x0002, hardwareId: @"ACPI\VEN_ABCD&DEV_0001", compatibleId: "PNP0C50");
+                Static_HID.EnumDevice(0);
+                Static_HID.SyncMaiDevInfoBuff(DevSyncStatus.AddDev);
+                Assert.Equal(0, StaticVar.lsMain_USBDevInfo[0].UI_Idx);
+            }
+        }
+
+        [Fact]
         public void SyncMaiDevInfoBuff_AddsAndRemovesDevicesBySlotAndPort()
         {
             using (EmulatedDevices devices = new EmulatedDevices())

@@ -584,7 +584,7 @@ namespace CyveNex
                 // table in order from index 0.
                 foreach (var item in NotExistedList)
                 {
-                    StaticVar.lsMain_USBDevInfo[idx++] = new USBHID_DATA { NowDevStatus = DevStatus.Unknown, UI_Idx = INVALID_VALUE };
+                    StaticVar.lsMain_USBDevInfo[idx++] = new USBHID_DATA { NowDevStatus = DevStatus.Unknown, UI_Idx = INVALID_VALUE, Port_Info = { Port_Chain = string.Empty } };
                 }
                 result = true;
                 return result;

@@ -23,9 +23,9 @@ namespace CommonExt
         public static string ITS_ToolVer = "";
 
         /// <summary>
-        /// 裝置表：每一格一個裝置，UI_Idx -1 為空的欄位
+        /// 裝置表：每一格一個裝置，UI_Idx -1 為空的欄位 (Port_Chain 為空字串，不會與沒有 port 的 HID over I2C 裝置相符)
         /// </summary>
-        public static USBHID_DATA[] lsMain_USBDevInfo = Enumerable.Repeat(new USBHID_DATA { UI_Idx = -1, NowDevStatus = DevStatus.Unknown }, 8).ToArray();
+        public static USBHID_DATA[] lsMain_USBDevInfo = Enumerable.Repeat(new USBHID_DATA { UI_Idx = -1, NowDevStatus = DevStatus.Unknown, Port_Info = { Port_Chain = string.Empty } }, 8).ToArray();
 
         /// <summary>
         /// 要列舉的裝置 VID
