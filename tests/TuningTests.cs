@@ -165,11 +165,28 @@ namespace ITS.Tests
 
                 // Groups: one bucket per group and mode, group-major, in first-seen order.
                 Assert.Equal(new List<string> { "Sensitivity", "System" }, folder.Var.lsXMLGroups);
-                List<TuningVariable.XML_DATA> groups = folder.Var.lsGroup.Where(x => x.strPageName != null).ToList();
+                List<TuningVariable.XML_DATA> groups = folder.Var.lsGroup;
                 Assert.Equal(new[] { "Sensitivity", "Sensitivity", "Sensitivity", "System", "System", "System" }, groups.Select(x => x.strPageName));
                 Assert.Equal(new[] { "GAIN1", "LEVEL1", "GAIN2", "LEVEL2" }, groups[1].lsTuningVar.Select(x => x.strName));
                 Assert.Equal(3, groups[5].inModeID);
                 Assert.Equal(6954, groups[4].lsTuningVar[0].alValue[0]);
+            }
+        }
+
+        [Fact]
+        public void LoadTpl_OfASecondTemplate_ListsOnlyItsOwnGroups()
+        {
+            using (TuningFolder folder = new TuningFolder())
+            {
+                TuningTool tool = new TuningTool(0, ref folder.Gbv);
+                folder.Write("TC2510/v6.0.0.1", "TC2510_6.0.0.1_v1.tpl", Template("TC2510"));
+                folder.Write("TC2302/old/v6.0.0.1", "TC2302_6.0.0.1_v1.tpl", Template("TC2302").Replace("Sensitivity>", "Pen>"));
+                Assert.True(tool.bfLoadTPL());
+                folder.Gbv.Globe_Multi.m_Flow.LocalVariable.Var_Multi.DevPanelInfo.MCU = "TC2302";
+                Assert.True(tool.bfLoadTPL());
+
+                Assert.Equal(new List<string> { "Pen", "System" }, folder.Var.lsXMLGroups);
+                Assert.Equal(new[] { "Pen", "Pen", "Pen", "System", "System", "System" }, folder.Var.lsGroup.Select(x => x.strPageName));
             }
         }
 

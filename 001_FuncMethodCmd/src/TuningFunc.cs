@@ -461,6 +461,12 @@ namespace FuncMethodCmd
             // Both flags are reset before parsing, so a template without a CRC parameter or Gen
             // entry leaves them false.
             LocalVariable.TuningVar.bFWSupportCRC = false;
+            // With page2GroupEn the groups are filled anew, so each load starts them empty.
+            if (page2GroupEn)
+            {
+                LocalVariable.TuningVar.lsXMLGroups.Clear();
+                LocalVariable.TuningVar.lsGroup.Clear();
+            }
 
             string strTmp;
             XmlDocument doc = new XmlDocument();
@@ -604,8 +610,8 @@ namespace FuncMethodCmd
                     {
                         inBareCountAry = xGroup * LocalVariable.TuningVar.inFWSupportModes + xModeCount;
                         inGroupCount[inBareCountAry] = 0;
-                        // Add followed by indexing with inBareCountAry only lines up when lsGroup
-                        // starts out empty.
+                        // lsGroup starts out empty (cleared above), so Add and indexing with
+                        // inBareCountAry line up.
                         LocalVariable.TuningVar.lsGroup.Add(new TuningVariable.XML_DATA());
                         TmpInfo = LocalVariable.TuningVar.lsGroup[inBareCountAry];
 
