@@ -82,10 +82,17 @@ namespace ITS.Tests
             Directory.CreateDirectory(path);
             try
             {
+                using (EmulatedDevices devices = new EmulatedDevices())
                 using (ConsoleRun run = new ConsoleRun())
-                    Assert.Equal(0, run.Run());
-                string log = Directory.GetFiles(path, "CommonFlow_*.txt").Single();
-                Assert.Contains(string.Format("CommonFlow log, level {0}", level), File.ReadAllText(log));
+                {
+                    devices.AddController();
+                    Assert.Equal(0, run.Run("/i"));
+                }
+                string log = File.ReadAllText(Directory.GetFiles(path, "CommonFlow_*.txt").Single());
+                Assert.Contains(string.Format("CommonFlow log, level {0}", level), log);
+                // Only the packet level (6) logs the reports sent and received: here GetICInfo (0x20) on report 3.
+                Assert.Equal(level == 6, log.Contains("[6] Send: 03-20-00-"));
+                Assert.Equal(level == 6, log.Contains("[6] Recv: 03-20-00-"));
             }
             finally
             {

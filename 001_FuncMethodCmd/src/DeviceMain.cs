@@ -58,12 +58,14 @@ namespace FuncMethodCmd
             int iWritten;
             if (!Static_HID.WriteFile(m_hDev, report, report.Length, out iWritten, IntPtr.Zero))
                 return false;
+            CommonFlow.log_write(6, "Send: {0}", BitConverter.ToString(report));
 
             byte[] input = new byte[Command.REPORT_LEN];
             OVERLAPPED ov = new OVERLAPPED();
             int iRead;
             if (!Static_HID.ReadFile(m_hDev, input, input.Length, out iRead, ref ov) && !Static_HID.GetOverlappedResult(m_hDev, ref ov, out iRead, true))
                 return false;
+            CommonFlow.log_write(6, "Recv: {0}", BitConverter.ToString(input, 0, iRead));
 
             answer = input.Skip(1).Take(Math.Min(iRead - 1, 3 + input[3])).ToArray();
             return true;
