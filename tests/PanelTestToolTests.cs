@@ -318,6 +318,30 @@ namespace ITS.Tests
         }
 
         [Fact]
+        public void Circle_ReportsTheDeviationThatFailsTheRow()
+        {
+            PanelTestTool tool = Tool(Setting());
+            Pattern_Format circle = Pattern(Pattern_Style.Pattern_4, new[] { 4, 2, 6, 4 });
+            circle.isDrawingCircle = true;
+            tool.InitialTestCondition(circle);
+            // Radii 10, 10, 10, 10 and 11.314 against a mean of 10.263: the last point is 1.051 mm out.
+            List<LogFormate> log = tool.CalculatePatternResult(circle, Points(1, new[] { 60, 30.0 }, new[] { 50, 40.0 }, new[] { 40, 30.0 }, new[] { 50, 20.0 }, new[] { 58, 22.0 }));
+            Assert.Equal(new[] { true, true, true, true, false }, log.Select(x => x.isPass));
+            tool.GenAllLog();
+
+            string[] reports = Directory.GetFiles(Path.Combine(m_Folder, "Demo"), "*.xlsx");
+            XSSFWorkbook full = new XSSFWorkbook(reports.Single(x => !x.Contains("Simple")));
+            var data = full.GetSheet("Test_Data_Pattern_4_1");
+            Assert.Equal(new object[] { "FAIL", 1.051 }, new object[] { data.GetRow(data.LastRowNum).GetCell(1).ToString(), data.GetRow(data.LastRowNum).GetCell(2).NumericCellValue });
+            full.Close();
+            XSSFWorkbook simple = new XSSFWorkbook(reports.Single(x => x.Contains("Simple")));
+            var checkList = simple.GetSheet("CheckList");
+            var row = Enumerable.Range(0, checkList.LastRowNum + 1).Select(checkList.GetRow).First(r => r != null && r.GetCell(0) != null && r.GetCell(0).ToString() == "Pattern_4");
+            Assert.Equal("1.051 FAIL", row.GetCell(8).ToString() + " " + row.GetCell(12).ToString());
+            simple.Close();
+        }
+
+        [Fact]
         public void ContinuousDrawing_NumbersThePointsByTheirNearestLineInTimeOrder()
         {
             PanelTestTool tool = Tool(Setting());

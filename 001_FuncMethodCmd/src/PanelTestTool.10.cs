@@ -140,13 +140,15 @@ namespace FuncMethodCmd
             // A row passes when its deviation is within the edge limit (border rows) or the centre
             // limit. Lines judged by LSM or TLS use the distance to the fitted line; circles, dots
             // and the other criteria use the deviation from the target. -999 marks a row that is
-            // not judged.
+            // not judged. The reports read LSM as the row's deviation, so LSM is left holding the
+            // deviation that the row is judged by.
             bool bByFit = (TestVar.judgementCriteria == Judgemant_Criteria.LSM || TestVar.judgementCriteria == Judgemant_Criteria.TLS)
                 && !patternData.isDrawingCircle && patternData.PatternStyle != Pattern_Style.SMC_10W;
             foreach (LogFormate Log in m_Panel_LocalVar.VarPanelTest_Multi.TotalLog)
             {
-                double dDeviation = bByFit ? Log.LSM : Log.Tolerance;
-                Log.isPass = dDeviation == -999 || Math.Abs(dDeviation) <= (Log.isBorder ? dEdgeLimit : dCenterLimit);
+                if (!bByFit)
+                    Log.LSM = Log.Tolerance;
+                Log.isPass = Log.LSM == -999 || Math.Abs(Log.LSM) <= (Log.isBorder ? dEdgeLimit : dCenterLimit);
             }
 
             Directory.CreateDirectory(sPath + sFolderName);
