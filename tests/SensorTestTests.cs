@@ -85,6 +85,23 @@ namespace ITS.Tests
         }
 
         [Fact]
+        public void V3IcWithKeys_PassesWithItsKeyChannelsAndKeyPages()
+        {
+            using (EmulatedDevices devices = new EmulatedDevices())
+            using (ConsoleRun run = new ConsoleRun())
+            {
+                devices.AddController(extra: "Keys=3\r\n", protocol: 3);
+                string[] report = RunSensorTest(run, 0);
+                Assert.Equal(AllItems.Select(x => "[" + x + "],OK"), report.Where(x => x.StartsWith("[")));
+                Assert.Contains(report, x => x.StartsWith("X_Diff,") && x.EndsWith(",0,0,0"));
+                Assert.Contains(report, x => x.StartsWith("Y_Channel,") && x.Contains(",Y_12,KeyY_1,"));
+                // The shipped profile turns on the uniformity test's key pages.
+                Assert.Contains("<MAX_Index_without_Key>", report);
+                Assert.Contains("<MIN_Index_without_Key>", report);
+            }
+        }
+
+        [Fact]
         public void WrongIcOrFirmware_FailsTheVerifyItems()
         {
             using (EmulatedDevices devices = new EmulatedDevices())

@@ -336,13 +336,15 @@ namespace FuncMethodCmd
                 result.y_slk = device.GetFrame(Command.FrameType.ShortY, 0) ?? new int[Y];
                 result.x_lk = result.is_v3 ? (device.GetFrame(Command.FrameType.LeakX, 0) ?? new int[X]) : new int[X];
                 result.y_lk = result.is_v3 ? (device.GetFrame(Command.FrameType.LeakY, 0) ?? new int[Y]) : new int[Y];
-                result.x_diff = result.x_lk.Zip(result.x_slk, (lk, slk) => lk - slk).ToArray();
-                result.y_diff = result.y_lk.Zip(result.y_slk, (lk, slk) => lk - slk).ToArray();
                 // The report lays out keys as X channels after the panel's and one more Y channel.
                 result.x_node_failed = result.x_slk.Select(v => v > iMax).Concat(new bool[key]).ToArray();
                 result.y_node_failed = result.y_slk.Select(v => v > iMax).Concat(new bool[1]).ToArray();
                 result.x_slk = result.x_slk.Concat(new int[key]).ToArray();
                 result.y_slk = result.y_slk.Concat(new int[1]).ToArray();
+                result.x_lk = result.x_lk.Concat(new int[key]).ToArray();
+                result.y_lk = result.y_lk.Concat(new int[1]).ToArray();
+                result.x_diff = result.x_lk.Zip(result.x_slk, (lk, slk) => lk - slk).ToArray();
+                result.y_diff = result.y_lk.Zip(result.y_slk, (lk, slk) => lk - slk).ToArray();
                 result.is_pass = !result.x_node_failed.Any(x => x) && !result.y_node_failed.Any(x => x);
                 on_short_test?.Invoke(ref result, IntPtr.Zero);
                 return result.is_pass;

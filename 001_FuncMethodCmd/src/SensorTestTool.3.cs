@@ -280,8 +280,7 @@ namespace FuncMethodCmd
             for (int idx = 0; idx < testResult.iResultCnts; idx++)
             {
                 testResult.DT_ReportArr[idx] = new DataTable();
-                // Page names had the "Uniformity_" prefix stripped, so it is added back to parse
-                // the enum value.
+                // The page name is the enum value's name.
                 Uniformity_TestItems item = (Uniformity_TestItems)Enum.Parse(typeof(Uniformity_TestItems), testResult.ReportPageName[idx]);
                 switch (item)
                 {
