@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -107,10 +108,9 @@ namespace ITS.Tests
                 Assert.Equal(new Dictionary<int, string> { { 1, "one" }, { 2, "two" } }, ini.IniReadAllKeysandValues("Numbers"));
                 Assert.Equal(new[] { "one", "\"two\"" }, ini.IniReadAllValues("Numbers"));
 
-                // ParseIniStr's listing loses every white space; the kernel32 one keeps it inside values.
-                string spaced = useCommonFlow ? "ab" : "a b";
-                Assert.Equal(spaced, ini.IniReadAllKeysandValuesByString("Main")["Quoted"]);
-                Assert.Equal(useCommonFlow ? "PanelA" : "Panel A", ini.IniReadAllValues("Main")[0]);
+                // Both listings keep the spaces inside values.
+                Assert.Equal("a b", ini.IniReadAllKeysandValuesByString("Main")["Quoted"]);
+                Assert.Equal("Panel A", ini.IniReadAllValues("Main")[0]);
 
                 // A missing or empty section: an empty list from ParseIniStr, null from kernel32.
                 if (useCommonFlow)
@@ -167,6 +167,12 @@ namespace ITS.Tests
                 ini.IniWriteValueW("Numbers", "3", "three");
                 ini.IniWriteValueW("Numbers", "1", "uno");
                 ini.IniWriteValueW("Other", "K", "V");
+                // A key of a later section or a longer key of this one is not the key written.
+                ini.IniWriteValueW("Main", "1", "x");
+                ini.IniWriteValueW("Main", "Co", "y");
+                Assert.Equal("uno", ini.IniReadValue("Numbers", "1", ""));
+                Assert.Equal("13", ini.IniReadValue("Main", "Count", ""));
+                Assert.Equal("y", ini.IniReadValue("Main", "Co", ""));
                 List<string> lines = File.ReadAllLines(file.Path_).ToList();
                 Assert.Equal("3=three", lines[lines.IndexOf("[Numbers]") + 1]);
                 Assert.Equal("uno", ini.IniReadValue("Numbers", "1", ""));
@@ -184,19 +190,23 @@ namespace ITS.Tests
         }
 
         [Theory]
-        [InlineData(new byte[] { 0xEF, 0xBB, 0xBF })]
-        [InlineData(new byte[] { 0xB0 })]
-        public void Constructor_RewritesABomOrNonUtf8FileAsUtf8(byte[] head)
+        [InlineData(new byte[] { 0xEF, 0xBB, 0xBF }, "; note")]
+        [InlineData(new byte[] { 0xB0 }, "\u00B0; note")]
+        public void Constructor_RewritesABomOrNonUtf8FileAsUtf8(byte[] head, string first)
         {
+            CultureInfo culture = CultureInfo.CurrentCulture;
             using (IniFile file = new IniFile(true, ""))
             {
                 byte[] body = Encoding.ASCII.GetBytes("; note\r\n[A]\r\n\r\nKey=1\r\n");
                 File.WriteAllBytes(file.Path_, head.Concat(body).ToArray());
+                // A file that is not UTF-8 is read in the ANSI code page of the culture: 1252 here.
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
                 INI_Tool ini = new INI_Tool(file.Path_);
+                CultureInfo.CurrentCulture = culture;
 
                 byte[] rewritten = File.ReadAllBytes(file.Path_);
                 string text = new UTF8Encoding(false, true).GetString(rewritten);
-                Assert.NotEqual('\uFEFF', text[0]);
+                Assert.StartsWith(first + Environment.NewLine, text);
                 Assert.EndsWith("[A]" + Environment.NewLine + "Key=1" + Environment.NewLine, text);
                 Assert.Equal("1", ini.IniReadValue("A", "Key", ""));
             }

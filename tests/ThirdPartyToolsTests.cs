@@ -83,6 +83,8 @@ namespace ITS.Tests
                 Assert.Equal(3, m_Tool.splitFile(new FileInfo(file), m_Tool.converToMB(data.Length), parts));
                 List<string> names = Directory.GetFiles(parts, "*.vin").OrderBy(x => x).ToList();
                 Assert.Equal(new long[] { 1048576, 1048576, 524288 }, names.Select(x => new FileInfo(x).Length));
+                // A longer file of the same name is replaced, not overwritten from its start.
+                File.WriteAllBytes(Path.Combine(parts, "image.bin"), new byte[3000000]);
 
                 string merged = m_Tool.MergeFiles(names, @"\.Part\d+_\d+\.vin");
                 Assert.Equal(Path.Combine(parts, "image.bin"), merged);
@@ -144,6 +146,14 @@ namespace ITS.Tests
             Four = 4,
         }
 
+        enum Switch
+        {
+            [Description("Turn On")]
+            TurnOn,
+            [Description("On")]
+            On,
+        }
+
         [Fact]
         public void EnumTool_ReadsDescriptionsAndParsesNames()
         {
@@ -155,7 +165,7 @@ namespace ITS.Tests
             Assert.Equal("", EnumTool.GetEnumDescription_Bit(Sample.Four, ""));
             Assert.Equal(20, EnumTool.BitToInt("0010100"));
 
-            Assert.Equal(new Enum[] { Sample.None, Sample.One, Sample.Four }, EnumTool.GetFlags(Sample.One | Sample.Four));
+            Assert.Equal(new Enum[] { Sample.One, Sample.Four }, EnumTool.GetFlags(Sample.One | Sample.Four));
             Assert.Equal(new[] { Sample.None, Sample.One, Sample.Two, Sample.Four }, EnumTool.EnumToList<Sample>().ToArray());
             Assert.Equal(2, EnumTool.GetEnumIndex(Sample.Two));
             Assert.Equal("11", EnumTool.GetEnumDescription<Sample>(2));
@@ -169,10 +179,13 @@ namespace ITS.Tests
             Assert.True(EnumTool.IsContainsDescription<Sample>("Four"));
             Assert.False(EnumTool.IsContainsDescription<Sample>("Five"));
             Assert.Equal(Sample.One, EnumTool.GetValueFromDescription<Sample>("b0"));
+            Assert.Equal(Switch.On, EnumTool.GetValueFromDescription<Switch>("On"));
             Assert.Throws<ArgumentException>(() => EnumTool.GetValueFromDescription_DrawingTestSetting<Sample>("b0"));
             Assert.Equal(Sample.Two, EnumTool.GetValueFromDescription_DrawingTestSetting<Sample>("11"));
             Assert.True(EnumTool.IsEnumDefined<Sample>("Two"));
             Assert.False(EnumTool.IsEnumDefined<Sample>("two"));
+            Assert.True(EnumTool.IsEnumDefined<Sample>("4"));
+            Assert.False(EnumTool.IsEnumDefined<Sample>("3"));
         }
 
         [Fact]
@@ -190,6 +203,7 @@ namespace ITS.Tests
 
             TLS line = new TLS(new double[] { 0, 1, 2 }, new double[] { 0, 2, 4 });
             Assert.Equal(2.0, line.Slope, 9);
+            Assert.Equal(0.0, new TLS().Slope);
             Assert.Throws<Exception>(() => new LSM(xs, new double[] { 1 }));
         }
 
@@ -200,7 +214,7 @@ namespace ITS.Tests
             dbg.WriteTimer(_DEBUG_.enStopWatch.Restart, "start");
             dbg.WriteTimer(_DEBUG_.enStopWatch.Show, "step");
             string text = dbg.GetString;
-            Assert.StartsWith("start" + Environment.NewLine + "step" + Environment.NewLine + "[", text);
+            Assert.StartsWith("start" + Environment.NewLine + "[", text);
             Assert.Contains(" ms]\tstep", text);
             dbg.ClrString();
             Assert.Equal("", dbg.GetString);
@@ -211,6 +225,7 @@ namespace ITS.Tests
             try
             {
                 dbg.PrintProperties(new PointD(1, 2));
+                dbg.PrintProperties(new List<int> { 7 });
                 _ITS_Console_._Message(_ITS_Console_.MsgType.Text, "a", 1, "b");
             }
             finally
@@ -219,6 +234,7 @@ namespace ITS.Tests
             }
             Assert.Contains("[GetFields] X: 1", sw.ToString());
             Assert.Contains("[GetFields] Y: 2", sw.ToString());
+            Assert.Contains("[GetProperties] Count: 1", sw.ToString());
             Assert.Contains("a1b" + Environment.NewLine, sw.ToString());
         }
 

@@ -676,9 +676,8 @@ namespace ThirdPartyTools
 
             List<String> AllvinFilePath = Directory.GetFiles(dirName, "*.vin").ToList();//讀取所有散開的檔案名稱
 
-            // OpenOrCreate does not truncate, so an existing longer file keeps old bytes past the
-            // merged data.
-            FileStream TmpFs = new FileStream(replacedName, FileMode.OpenOrCreate, FileAccess.Write);//開啟原檔
+            // Create truncates an existing file, so no old bytes stay past the merged data.
+            FileStream TmpFs = new FileStream(replacedName, FileMode.Create, FileAccess.Write);//開啟原檔
 
             if (TmpFs != null)
                 TmpFs.Flush();

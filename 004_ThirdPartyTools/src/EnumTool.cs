@@ -49,9 +49,9 @@ namespace ThirdPartyTools
         public static string GetEnumDescription(this Enum value)
         {
             // The field is looked up by name, so a combined flags value or an undefined value
-            // gives a null field and throws NullReferenceException.
+            // has no field and gives its ToString().
             FieldInfo fi = value.GetType().GetField(value.ToString());
-            DescriptionAttribute[] attributes = (DescriptionAttribute[])fi.GetCustomAttributes(typeof(DescriptionAttribute), false);
+            DescriptionAttribute[] attributes = (fi == null) ? new DescriptionAttribute[0] : (DescriptionAttribute[])fi.GetCustomAttributes(typeof(DescriptionAttribute), false);
 
             if (attributes.Length > 0)
             {
@@ -92,7 +92,7 @@ namespace ThirdPartyTools
         {
             FieldInfo fi = value.GetType().GetField(value.ToString());
 
-            DescriptionAttribute[] attributes = (DescriptionAttribute[])fi.GetCustomAttributes(typeof(DescriptionAttribute), false);
+            DescriptionAttribute[] attributes = (fi == null) ? new DescriptionAttribute[0] : (DescriptionAttribute[])fi.GetCustomAttributes(typeof(DescriptionAttribute), false);
             // The type of ReturnType only picks the result form and its value is ignored. For
             // example, passing 0 gives an int, and passing false gives a bool.
             if (ReturnType is int) //比對用
@@ -137,10 +137,10 @@ namespace ThirdPartyTools
         }
         public static IEnumerable<Enum> GetFlags(Enum input)
         {
-            // A zero-valued member always matches HasFlag, so it is always yielded. Composite
-            // members are yielded too when all their bits are set.
+            // A zero-valued member always matches HasFlag, so it is yielded only for a zero input.
+            // Composite members are yielded too when all their bits are set.
             foreach (Enum value in Enum.GetValues(input.GetType()))
-                if (input.HasFlag(value))
+                if (input.HasFlag(value) && (Convert.ToInt64(value) != 0 || Convert.ToInt64(input) == 0))
                     yield return value;
         }
 
@@ -161,9 +161,7 @@ namespace ThirdPartyTools
 
             List<T> enumValList = new List<T>(enumValArray.Length);
 
-            // Cast<int> throws for enums whose underlying type is not int, such as byte or long.
-            enumValList.AddRange(from int val in enumValArray.Cast<int>()
-                                 select (T)Enum.Parse(enumType, val.ToString(CultureInfo.InvariantCulture)));
+            enumValList.AddRange(enumValArray.Cast<T>());
 
             return enumValList;
         }
@@ -186,8 +184,7 @@ namespace ThirdPartyTools
 
             List<T> enumValList = new List<T>(enumValArray.Length);
 
-            enumValList.AddRange(from int val in enumValArray.Cast<int>()
-                                 select (T)Enum.Parse(enumType, val.ToString(CultureInfo.InvariantCulture)));
+            enumValList.AddRange(enumValArray.Cast<T>());
 
             // The index follows GetValues order, sorted by value. An out-of-range index throws
             // ArgumentOutOfRangeException.
@@ -353,13 +350,13 @@ namespace ThirdPartyTools
             {
                 throw new InvalidOperationException();
             }
-            foreach (var field in t.GetFields())
+            // A field whose description is the text comes first; else the first field in order
+            // whose description contains it wins. For example, "On" gives "On", not "Turn On".
+            foreach (var field in t.GetFields().OrderBy(x => (System.Attribute.GetCustomAttribute(x, typeof(DescriptionAttribute)) as DescriptionAttribute)?.Description != description))
             {
                 var ddd = System.Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute)) as DescriptionAttribute;
                 if (ddd != null)
                 {
-                    // The first field in order whose description contains the text wins. For
-                    // example, "On" matches both "On" and "Turn On".
                     if (ddd.Description.Contains(description))
                         return (T)field.GetValue(null);
                 }
@@ -420,9 +417,9 @@ namespace ThirdPartyTools
             if (string.IsNullOrEmpty(value))
                 return false;
 
-            // TryParse accepts any numeric string, so a number succeeds even without a defined
-            // member, and the name match is case-sensitive.
-            return Enum.TryParse(value, out T enumValue);
+            // TryParse accepts any numeric string, so the value must also be a defined member;
+            // the name match is case-sensitive.
+            return Enum.TryParse(value, out T enumValue) && Enum.IsDefined(typeof(T), enumValue);
         }
     }
 }

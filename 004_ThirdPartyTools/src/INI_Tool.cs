@@ -96,14 +96,18 @@ namespace ThirdPartyTools
             // existing file. The File calls just below throw if it is missing.
             _FilePath = path;
 
-            // The file is read as UTF-8 before any check. When the file has a byte-order mark or
-            // is not valid UTF-8, these are the lines written back below.
+            // The file is read as UTF-8 (or the encoding of its byte-order mark) before any check.
+            // When the file has a byte-order mark, these are the lines written back below.
             List<string> txt = File.ReadLines(path, System.Text.Encoding.UTF8).ToList();
 
             // A file is rewritten when it starts with a byte-order mark, or when strict UTF-8
             // decoding fails on its first line. Any other file is left untouched.
             bool b = this.IsFileContainsBOM(path);//bom檔
-            if (!b) b = this.IsANSI_File(path);//ANSI無BOM
+            if (!b && this.IsANSI_File(path))//ANSI無BOM，以 ANSI code page 讀出
+            {
+                b = true;
+                txt = File.ReadLines(path, Encoding.GetEncoding(CultureInfo.CurrentCulture.TextInfo.ANSICodePage)).ToList();
+            }
             if (b)
             {
                 // Blank lines are dropped from a rewritten file, so a file that is rewritten loses
@@ -438,9 +442,8 @@ namespace ThirdPartyTools
                     if (bufferLeng >= 0)
                     {
                         String getStr = new String(str, 0, bufferLeng);
-                        // All whitespace is removed, including spaces inside values, so "name=a b"
-                        // comes back as "name=ab".
-                        getStr = new string(getStr.Where(c => !Char.IsWhiteSpace(c)).ToArray());
+                        // All whitespace but the space is removed, so "name=a b" comes back as is.
+                        getStr = new string(getStr.Where(c => c == ' ' || !Char.IsWhiteSpace(c)).ToArray());
                         //去掉特殊字元
                         string[] ret = getStr.Split(new char[] { '\0' }, StringSplitOptions.RemoveEmptyEntries);
                         return ret.ToList();
@@ -599,8 +602,8 @@ namespace ThirdPartyTools
             }
             else //如果有此段落
             {
-                //3、查询关键字Key的所在行:
-                var KVline = lines.Skip(m_line).FirstOrDefault(line => line.StartsWith(IN_Key, StringComparison.OrdinalIgnoreCase));
+                //3、查询关键字Key的所在行: 只找到下一個段落為止，且Key須完全相同
+                var KVline = lines.Skip(m_line + 1).TakeWhile(line => !line.TrimStart().StartsWith("[")).FirstOrDefault(line => line.Split('=')[0].Trim().Equals(IN_Key, StringComparison.OrdinalIgnoreCase));
 
                 // The search starts at m_line, so an identical line earlier in the file is not
                 // picked by mistake.

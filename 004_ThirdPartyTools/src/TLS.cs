@@ -13,10 +13,9 @@ namespace ThirdPartyTools
         public double Slope { get; protected set; }
         public double YIntercept { get; protected set; }
         /// <summary>
-        /// Passing nulls makes the Count() call below throw, so this constructor cannot produce a
-        /// usable object.
+        /// A line with no points yet: slope and intercept are 0.
         /// </summary>
-        public TLS() : this(null, null) { }
+        public TLS() { }
         public TLS(IEnumerable<double> Xs, IEnumerable<double> Ys)
         {
             // Xs and Ys must pair up one to one; both sequences are enumerated several times, so

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text;
 using System.Diagnostics;
 using System.Reflection;
@@ -58,9 +59,9 @@ namespace ThirdPartyTools
         [Conditional("WANT_DGB")]
         public void WriteTimer(enStopWatch WatchType,string str, params object[] args)
         { 
-            // The message is recorded before the switch for every type, so Show records it twice:
-            // once bare and once with the time prefix.
-            if (!String.IsNullOrEmpty(str))
+            // The message is recorded before the switch for every type but Show, which records it
+            // with the time prefix.
+            if (!String.IsNullOrEmpty(str) && WatchType != enStopWatch.Show)
                 m_str.AppendLine(str);
 
             string TmpStr = "";
@@ -130,7 +131,8 @@ namespace ThirdPartyTools
         /// <param name="myObj">物件</param>
         public void PrintProperties(object myObj)
         {
-            foreach (PropertyInfo pi in myObj.GetType().GetProperties())
+            // An indexer takes arguments and has no single value, so it is not printed.
+            foreach (PropertyInfo pi in myObj.GetType().GetProperties().Where(x => x.GetIndexParameters().Length == 0))
                 Console.WriteLine("[GetProperties] {0}: {1}", pi.Name, pi.GetValue(myObj, null));
 
             foreach (FieldInfo pi in myObj.GetType().GetFields())

@@ -69,7 +69,7 @@ namespace ThirdPartyTools
                             if (_Bar_Step >= 100)
                             {
                                 Console.SetCursorPosition(0, Console.CursorTop);
-                                Console.WriteLine(" ");
+                                Console.WriteLine();
                             }
                             break;
 
