@@ -52,6 +52,10 @@ namespace ITS.Tests
                 Assert.Equal(0, run.Run("/pid=1", "/i"));
                 Assert.Contains("IC: TC2510", run.Output);
                 Assert.Equal(Code(ErrorCodes.ITS_ERR_INITAIL_DEVICE_NG), run.Run("/pid=0x0003", "/i"));
+                // Hex digits without "0x" are no PID: the first device found is used.
+                Assert.Equal(0, run.Run("/pid=1a", "/i"));
+                Assert.Contains("Error: /pid= is invalid", run.Output);
+                Assert.Contains("IC: TC2510", run.Output);
             }
         }
 
@@ -183,6 +187,7 @@ namespace ITS.Tests
                 Assert.Equal(Code(ErrorCodes.ITS_ERR_NOISE_FRQ_SELF_PARAMS_NUMBERS_NG), run.Run("/nf_type=self", "/nf=100,50,10"));
                 Assert.Equal(Code(ErrorCodes.ITS_ERR_NOISE_FRQ_TYPE_NG), run.Run("/nf_type=square", "/nf=100,120,10"));
                 Assert.Equal(Code(ErrorCodes.ITS_ERR_NOISE_FRQ_FRAME_CNT_NG), run.Run("/nf=100,120,10", "/nf_cnt=0"));
+                Assert.NotEqual(Code(ErrorCodes.ITS_ERR_NOISE_FRQ_TYPE_NG), run.ExitCode);
                 Assert.Equal(Code(ErrorCodes.ITS_ERR_NOISE_FRQ_PEN_SIGNAL_NG), run.Run("/nf_type=pen", "/nf=100,120,10,9,MPP"));
                 Assert.Equal(Code(ErrorCodes.ITS_ERR_NOISE_FRQ_PEN_TYPE_EMPTY), run.Run("/nf_type=pen", "/nf=100,120,10,2,"));
                 Assert.Contains("Error: the pen type is empty", run.Output);

@@ -60,7 +60,7 @@ namespace ITS_Console
             cmd_init();
             
             m_args = args;
-            Console.Write(m_args);
+            Console.WriteLine(string.Join(" ", m_args));
             // This is checked relative to the current directory, not the application folder that
             // SetCommonFlowFlag uses.
             if (Directory.Exists("NoFwUpgradeCommonFlow"))
@@ -129,16 +129,21 @@ namespace ITS_Console
                         // "/pid=0x1A" gives 26; otherwise the text after "/pid=" is parsed as
                         // decimal. The int is truncated to ushort, so values above 65535 wrap.
                         Match matchPID = Regex.Match(argTolower, @"(?<=/pid=0x)(\w*)");
+                        int iPID;
+                        bool bPID;
                         if (matchPID.Groups[0].ToString() != "")
-                            m_cmd.upgrade.us_pid = (ushort)int.Parse(matchPID.Groups[0].ToString(), System.Globalization.NumberStyles.HexNumber);
+                            bPID = int.TryParse(matchPID.Groups[0].ToString(), System.Globalization.NumberStyles.HexNumber, null, out iPID);
                         else
                         {
                             matchPID = Regex.Match(argTolower, @"(?<=/pid=)(\w*)");
-                            // Without a "0x" prefix the capture may be empty or hold letters, and
-                            // int.Parse then throws, which ends argument parsing.
-                            m_cmd.upgrade.us_pid = (ushort)int.Parse(matchPID.Groups[0].ToString());
+                            // Without a "0x" prefix the capture may be empty or hold letters; such
+                            // a value is refused and the first device found is used.
+                            bPID = int.TryParse(matchPID.Groups[0].ToString(), out iPID);
 
                         }
+                        if (!bPID)
+                            Console.WriteLine("Error: /pid= is invalid, change to default pid\r\n");
+                        m_cmd.upgrade.us_pid = (ushort)iPID;
                         break;
                     case "/c":
                         m_cmd.upgrade.b_check_fw = true;

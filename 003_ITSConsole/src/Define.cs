@@ -104,7 +104,7 @@ namespace ITS_Console
         /// description for the frame count of noise frequency is wrong
         /// </summary>
         [Description("Description for the frame count of noise frequency is wrong\r\n")]
-        ITS_ERR_NOISE_FRQ_FRAME_CNT_NG = 0x8012,
+        ITS_ERR_NOISE_FRQ_FRAME_CNT_NG = 0x800f,
         /// <summary>
         /// description for the pen signal of noise frequency is wrong
         /// </summary>
