@@ -450,10 +450,9 @@ int HidD_GetPreparsedData(void *handle, void **data)
     return *data != NULL;
 }
 
-int HidD_FreePreparsedData(void **data)
+int HidD_FreePreparsedData(void *data)
 {
-    *data = NULL;
-    return 1;
+    return stub_interface_of(data) != NULL;
 }
 
 int HidP_GetCaps(void *data, HIDP_CAPS_HEAD *caps)

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using CommonExt;
 using CyveNex;
 using ErrorMessage;
@@ -59,6 +60,22 @@ namespace ITS.Tests
                 Assert.Equal(DEV_INTERFACE_TYPE.CYVENEX, Found(MarkerPath).stuDeviceType);
                 Assert.True(Found(I2cPath).bIsHID_Over_I2C);
                 Assert.Null(Found(I2cPath).Port_Info.Port_Chain);
+            }
+        }
+
+        [Fact]
+        public void EnumDevice_EndsWhenTheScanThrows()
+        {
+            using (EmulatedDevices devices = new EmulatedDevices())
+            {
+                // A device path with no '#' has no instance key, and the scan throws at it.
+                devices.Add(@"\\?\storage", pid: 0x0003);
+                Task<int> scan = Task.Run(() => Static_HID.EnumDevice(0));
+                Assert.True(scan.Wait(30000), "EnumDevice did not end");
+
+                devices.Clear();
+                devices.Add(EmulatedDevices.UsbPath(0x1B2A, 0x0001, "7&aa&0&0000"), port: PortA);
+                Assert.Equal(1, Static_HID.EnumDevice(0));
             }
         }
 

@@ -40,7 +40,7 @@ namespace CyveNex
         public static extern bool HidD_FlushQueue(IntPtr HidDeviceObject);
 
         [DllImport("HID.dll", CharSet = CharSet.Auto, EntryPoint = "HidD_FreePreparsedData")]
-        public static extern bool HidD_FreePreparsedData(ref IntPtr PreparsedData);
+        public static extern bool HidD_FreePreparsedData(IntPtr PreparsedData);
 
         [DllImport("HID.dll", CharSet = CharSet.Auto, EntryPoint = "HidD_GetAttributes")]
         public static extern bool HidD_GetAttributes(IntPtr HidDeviceObject, out HIDD_ATTRIBUTES Attributes);
@@ -124,7 +124,8 @@ namespace CyveNex
             // the previous run's true and return at once.
             ReadPortOver = false;
             ThreadGetDevPort = new BackgroundWorker();
-            ThreadGetDevPort.DoWork += ThreadGetDevPort_DoWork;
+            // The flag is set even when the scan throws, so the wait below always ends.
+            ThreadGetDevPort.DoWork += (s, e) => { try { ThreadGetDevPort_DoWork(s, e); } finally { ReadPortOver = true; } };
             ThreadGetDevPort.RunWorkerAsync();
             while (!ReadPortOver)
             {
@@ -341,17 +342,18 @@ namespace CyveNex
                 // text.
                 if (!lpBuffer.ToString().Contains(DefineFunc.CompatibleID.PNP0C50.ToString()) && !lpBuffer.ToString().Contains("ACPI"))
                 {
+                    SetupDiDestroyDeviceInfoList(device_info_handle);
                     return ErrMsg.HID_ErrCodes._CID_VenNumberInvalid;
                 }
                 // Check Hardware ID
                 StringBuilder HWIDbuff = new StringBuilder(@"");
                               HWIDbuff.Capacity = 1000;
-                if (StaticVar.Manual_Assignment_HidOverI2c != "False")
-                {
-                    StaticVar.LogWrite("[HID over I2C]  HWID = {0}\r\n", HWIDbuff.ToString());
-                }
                 if (DefineFunc.SetupDiGetDeviceRegistryPropertyA(device_info_handle, deviceInfoData, (uint)DefineFunc.DevicePropertyKey.SPDRP_HARDWAREID, 0, HWIDbuff, 1000, IntPtr.Zero))
                 {
+                    if (StaticVar.Manual_Assignment_HidOverI2c != "False")
+                    {
+                        StaticVar.LogWrite("[HID over I2C]  HWID = {0}\r\n", HWIDbuff.ToString());
+                    }
                     // The vendor part is taken from between "ACPI\VEN_" and "&DEV_". The device
                     // part is taken after "DEV_". For a hardware ID "ACPI\VEN_ABCD&DEV_0001" the
                     // pair "abcd" + "0001" gives "abcd0001".
@@ -363,6 +365,7 @@ namespace CyveNex
                     }
                     if (HWID_Ven_str == "")
                     {
+                        SetupDiDestroyDeviceInfoList(device_info_handle);
                         return ErrMsg.HID_ErrCodes._CID_VenNumberInvalid;
                     }
                     else
@@ -376,6 +379,7 @@ namespace CyveNex
                         }
                         if (HWID_Dev_str == "")
                         {
+                            SetupDiDestroyDeviceInfoList(device_info_handle);
                             return ErrMsg.HID_ErrCodes._CID_VenNumberInvalid;
                         }
                         else
@@ -389,6 +393,7 @@ namespace CyveNex
                             // the HID device path exactly.
                             if (strTmp == dev_path_str)
                             {
+                                SetupDiDestroyDeviceInfoList(device_info_handle);
                                 return ErrMsg.HID_ErrCodes._CID_IDMatch;
                             }
                             else
@@ -397,10 +402,12 @@ namespace CyveNex
                                 // setting holds its full hardware ID string.
                                 if (StaticVar.Manual_Assignment_HidOverI2c == HWIDbuff.ToString())
                                 {
+                                    SetupDiDestroyDeviceInfoList(device_info_handle);
                                     return ErrMsg.HID_ErrCodes._CID_IDMatch;
                                 }
                                 else
                                 {
+                                    SetupDiDestroyDeviceInfoList(device_info_handle);
                                     return ErrMsg.HID_ErrCodes._CID_VenNumberInvalid;//遞迴比到最後仍沒有相符者，表示不是 HID_over_I2C device，繼續下一個比對
                                 }
                             }
@@ -412,6 +419,7 @@ namespace CyveNex
 
             // Returns 0 when the compatible-ID property cannot be read. Because 0 is neither a
             // match nor IndexOutOfBoundary, the caller's loop moves on to the next index.
+            SetupDiDestroyDeviceInfoList(device_info_handle);
             return 0;
         }
         public static bool Win10_Judge_HIDoverI2C_Dev(string strDevicePath)
@@ -433,8 +441,9 @@ namespace CyveNex
                 {
                     regMatch = System.Text.RegularExpressions.Regex.Match(strDevicePath, @"\b#\S*#\b");
                     HWID_Str = regMatch.Groups[0].ToString();
-                    // This keeps the 8 characters that follow the leading '#' of the matched span.
-                    HWID_Str = HWID_Str.Trim().Substring(1, 8);
+                    // This keeps the 8 characters that follow the leading '#' of the matched span; a
+                    // shorter span gives no token.
+                    HWID_Str = (HWID_Str.Trim().Length > 8) ? HWID_Str.Trim().Substring(1, 8) : "";
                 }
 
                 if (HWID_Str == "")
@@ -463,7 +472,7 @@ namespace CyveNex
             IntPtr lpData = IntPtr.Zero;
             HidD_GetPreparsedData( DeviceHandle, ref lpData);
             HidP_GetCaps( lpData, out Capabilities ) ;
-            HidD_FreePreparsedData(ref lpData);
+            HidD_FreePreparsedData(lpData);
         }
 
         /// <summary>
@@ -538,6 +547,8 @@ namespace CyveNex
                     // the highest UI_Idx plus one; for example, with existing indexes 0, 1 and 2
                     // it gets 3.
                     int SlotNum = StaticVar.lsMain_USBDevInfo.ToList().FindIndex(x => x.UI_Idx == INVALID_VALUE); //找出空的欄位
+                    if (SlotNum == INVALID_VALUE) // 沒有空的欄位
+                        continue;
                     StaticVar.lsMain_USBDevInfo[SlotNum] = NewDetectedDev;
                     int nMAX_UI_Idx = StaticVar.lsMain_USBDevInfo.ToList().Max(x => x.UI_Idx);
                     StaticVar.lsMain_USBDevInfo[SlotNum].UI_Idx = nMAX_UI_Idx + 1; //將裝置存入 UI 陣列
