@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using CommonExt;
 using CommonExt.MultiPanelTest_VAR;
 using FuncMethodCmd;
@@ -94,6 +95,10 @@ namespace ITS.Tests
             Setting_Format read = tool.LoadSetting(setting.sSetting_URL);
             Assert.Equal(new object[] { 5, 1001, 601, 100.0, 5.0, 1.0, 0.5, "pattern.xml", 2.0, true, 80.5, true },
                 new object[] { read.iJudgementSelectedIndex, read.iXRes, read.iYRes, read.dWidth, read.dBorderHeight, read.dEdgeLimit, read.dCenterLimit, read.sPattern_URL, read.dStDevP_StartIndex, read.NewSunUp_Indentation, read.dRightDownY, read.isSaveRawData });
+            // A file saved without an element keeps that member's default.
+            File.WriteAllText(setting.sSetting_URL, File.ReadAllText(setting.sSetting_URL).Replace("<EdgeLimit>1</EdgeLimit>", ""));
+            read = tool.LoadSetting(setting.sSetting_URL);
+            Assert.Equal(new[] { 0, 0.5 }, new[] { read.dEdgeLimit, read.dCenterLimit });
 
             Pattern_Format pattern = Pattern(Pattern_Style.Pattern_1, new[] { 1, 3, 9, 3 }, new[] { 5, 0, 5, 6 });
             pattern.sURL = Path.Combine(m_Folder, "pattern.xml");
@@ -229,7 +234,7 @@ namespace ITS.Tests
             // 0.8 passes at the border (1.0) where 1.0 fails in the centre (0.5).
             Assert.Equal(new[] { true, true, false, true, true }, log.Select(x => x.isPass));
             Assert.Equal(new[] { 1, 2, 2, 0, 1 }, log.Select(x => x.Status));
-            Assert.Equal(new[] { 0, 10.0, 10.0, 10.0, 0 }, log.Select(x => x.Delta_T));
+            Assert.Equal(new[] { 10.0, 10.0, 10.0, 10.0, 0 }, log.Select(x => x.Delta_T));
             Assert.Equal(StdDevP(new[] { 0.2, -0.3, 1.0, 0.8, 0.1 }), log[0].stdDevP, 6);
             Assert.Equal(StdDevP(new[] { 0.2, 0.3, 1.0, 0.8, 0.1 }), log[0].stdDevPWithAbs, 6);
             Assert.Equal(new[] { 10.0, 30, 90, 30 }, new[] { log[0].StartX_mm, log[0].StartY_mm, log[0].EndX_mm, log[0].EndY_mm });
@@ -268,6 +273,8 @@ namespace ITS.Tests
             Assert.Equal(-999, rows[0].LSM);
             Assert.True(rows[0].isPass);
             double[] inner = rows.Skip(1).Select(x => x.LSM).ToArray();
+            // The fit is of the four points off the border alone.
+            Assert.Equal(mm.Select(p => Math.Round(Math.Abs(lsm.Slope * p[0] - p[1] + lsm.YIntercept) / Math.Sqrt(lsm.Slope * lsm.Slope + 1), 9)), inner.Select(x => Math.Round(x, 9)));
             Assert.Equal(StdDevP(inner.Skip(1).Take(2)), rows[0].stdDevP, 9);
         }
 
@@ -352,6 +359,14 @@ namespace ITS.Tests
             List<LogFormate> log = tool.CalculatePatternResult(pattern, points);
             Assert.Equal(new[] { 1, 1, 2, 2 }, log.Select(x => x.iNumber));
             Assert.Equal(new[] { 0.2, 0.1, 0.3, 0.1 }, log.Select(x => Math.Round(x.Tolerance, 6)));
+
+            // A line left out keeps the other lines' points where their distance put them.
+            pattern = Pattern(Pattern_Style.Pattern_3, new[] { 1, 3, 9, 3 }, new[] { 5, 1, 5, 5 }, new[] { 1, 5, 9, 5 });
+            pattern.isContinuouslyDrawing = true;
+            tool = Tool(Setting());
+            tool.InitialTestCondition(pattern);
+            log = tool.CalculatePatternResult(pattern, Points(0, new[] { 20, 30.2 }, new[] { 40, 30.1 }, new[] { 20, 50.1 }, new[] { 30, 49.9 }));
+            Assert.Equal(new[] { 1, 1, 3, 3 }, log.Select(x => x.iNumber));
         }
 
         [Fact]
@@ -367,7 +382,9 @@ namespace ITS.Tests
             circle.isDrawingCircle = true;
             tool.InitialTestCondition(circle);
             tool.CalculatePatternResult(circle, Points(1, new[] { 60, 30.0 }, new[] { 50, 41.0 }, new[] { 40, 30.0 }, new[] { 50, 19.0 }));
-            tool.GenAllLog();
+            // With the sweep the limit rises by 0.1 until at most 10 percent fail beyond it.
+            tool._isCalculatePassRateByEachGoldenValue = true;
+            Assert.True(Task.Run(() => tool.GenAllLog()).Wait(60000), "GenAllLog did not end");
             Assert.False(tool.isAllItemPass);
 
             string folder = Path.Combine(m_Folder, "Demo");
@@ -387,6 +404,9 @@ namespace ITS.Tests
                 var verdicts = rows.Where(r => r.GetCell(0).ToString().StartsWith("Pattern_")).ToDictionary(r => r.GetCell(0).ToString(), r => r.GetCell(12).ToString() + " " + r.GetCell(11).ToString());
                 Assert.Equal("FAIL 50.000", verdicts["Pattern_1"]);
                 Assert.Equal("PASS 100.000", verdicts["Pattern_4"]);
+                string note = rows.Single(r => r.GetCell(0).ToString() == "Pattern_1").GetCell(13).ToString();
+                Assert.StartsWith("AA : \n<0.500,50.000%\n<0.600,50.000%\n", note);
+                Assert.EndsWith(",0.000%\n", note);
                 book.Close();
             }
         }

@@ -66,14 +66,14 @@ namespace ITS.Tests
     public class TuningTests
     {
         /// <summary>A template of two pages in three modes: Sensitivity (Gain, Level) and System (USB_VID) groups.</summary>
-        static string Template(string ic)
+        static string Template(string ic, int modes = 3)
         {
             StringBuilder xml = new StringBuilder("<Tuning>\r\n<Header><Gen>True</Gen><Addr>0x2000</Addr><Length>16</Length><Data>0xA5</Data>\r\n");
             if (ic != null)
                 xml.AppendFormat("<IC_Name>{0}</IC_Name>\r\n", ic);
             xml.Append("</Header>\r\n");
             for (int page = 1; page <= 2; page++)
-                for (int mode = 1; mode <= 3; mode++)
+                for (int mode = 1; mode <= modes; mode++)
                 {
                     xml.AppendFormat("<Page><Pagename>\"Page{0}\\\"</Pagename><PageID>{0}</PageID><ModeID>{1}</ModeID><Start_Address>{2:X}</Start_Address>\r\n", page, mode, 0x3000 + page * 0x100);
                     xml.AppendFormat("<Sensitivity><Name>Gain{0}</Name><AddrOffset>{1}</AddrOffset><BytLen>2</BytLen><Value>0x1{1}</Value><Min>0</Min><Max>0xFF</Max><ValueFormat>Hex</ValueFormat><Share>True</Share><Visible>true</Visible><Hint_Eng>gain\\nhigher</Hint_Eng></Sensitivity>\r\n", page, mode);
@@ -231,6 +231,13 @@ namespace ITS.Tests
                 // Groups hold the pages' own value lists, so the pages changed with them.
                 Assert.Equal(0x55, folder.Var.lsXML[0].lsTuningVar[0].alValue[0]);
                 Assert.False(tool.bfSetDataToTable("nothing", 1));
+
+                // With two modes both buckets take the value.
+                folder.Var.inFWSupportModes = folder.Var.inFWEnabledModes = 2;
+                folder.Var.strTPLPathandFileName = folder.Write("x", "two.tpl", Template("TC2510", 2));
+                Assert.True(tool.vbDecodePTL());
+                tool.vbSysInfoUpdate("Sensitivity", 0, 0x44);
+                Assert.Equal(new[] { 0x44, 0x44 }, folder.Var.lsGroup.Where(x => x.strPageName == "Sensitivity").Select(x => x.lsTuningVar[0].alValue[0]));
             }
         }
 

@@ -56,6 +56,7 @@ namespace FuncMethodCmd
                 // included, goes through the line and circle drawing.
                 if (patternData.PatternStyle != Pattern_Style.SinglePoint)
                 {
+                    p.Dispose();
                     p = new Pen(Color.Red, 2);
                     for (int i = 0; i < patternData.iNumber.Count; i++)
                     {
@@ -104,12 +105,14 @@ namespace FuncMethodCmd
                             {
                                 pStart.Y = pStart.Y + 10;
                             }
-                            g.DrawString(patternData.iNumber[i].ToString(), new Font("Tahoma", 20), Brushes.Red, pStart.X, pStart.Y);
+                            using (Font font = new Font("Tahoma", 20))
+                                g.DrawString(patternData.iNumber[i].ToString(), font, Brushes.Red, pStart.X, pStart.Y);
                         }
                     }
                 }
                 else
                 {
+                    p.Dispose();
                     p = new Pen(Color.Red, 2);
                     for (int i = 0; i < patternData.iNumber.Count; i++)
                     {
@@ -138,9 +141,11 @@ namespace FuncMethodCmd
                         {
                             pStart.Y = pStart.Y + 10;
                         }
-                        g.DrawString(patternData.iNumber[i].ToString(), new Font("Tahoma", 20), Brushes.Red, pStart.X, pStart.Y);
+                        using (Font font = new Font("Tahoma", 20))
+                            g.DrawString(patternData.iNumber[i].ToString(), font, Brushes.Red, pStart.X, pStart.Y);
                     }
                 }
+                p.Dispose();
             }
             return bmp;
         }

@@ -140,10 +140,9 @@ namespace FuncMethodCmd
                         }
                         for (int count = 0; count < iCount; count++)
                         {
-                            // The text is parsed as Int32 before widening, so a fractional
-                            // coordinate such as "12.5" throws FormatException even though the
-                            // list holds doubles.
-                            _PattenFormatForXml.StartX.Add((double)Convert.ToInt32(xnList.Item(count).InnerText));
+                            // The text is parsed as a double, so a fractional coordinate such as
+                            // "12.5" reads back as written.
+                            _PattenFormatForXml.StartX.Add(Convert.ToDouble(xnList.Item(count).InnerText));
                         }
                         break;
                     case CommonExt.PanelTestPatternXML.StartY:
@@ -155,7 +154,7 @@ namespace FuncMethodCmd
                         }
                         for (int count = 0; count < iCount; count++)
                         {
-                            _PattenFormatForXml.StartY.Add((double)Convert.ToInt32(xnList.Item(count).InnerText));
+                            _PattenFormatForXml.StartY.Add(Convert.ToDouble(xnList.Item(count).InnerText));
                         }
                         break;
                     case CommonExt.PanelTestPatternXML.EndX:
@@ -167,7 +166,7 @@ namespace FuncMethodCmd
                         }
                         for (int count = 0; count < iCount; count++)
                         {
-                            _PattenFormatForXml.EndX.Add((double)Convert.ToInt32(xnList.Item(count).InnerText));
+                            _PattenFormatForXml.EndX.Add(Convert.ToDouble(xnList.Item(count).InnerText));
                         }
                         break;
                     case CommonExt.PanelTestPatternXML.EndY:
@@ -179,7 +178,7 @@ namespace FuncMethodCmd
                         }
                         for (int count = 0; count < iCount; count++)
                         {
-                            _PattenFormatForXml.EndY.Add((double)Convert.ToInt32(xnList.Item(count).InnerText));
+                            _PattenFormatForXml.EndY.Add(Convert.ToDouble(xnList.Item(count).InnerText));
                         }
                         break;
                     default:
@@ -263,8 +262,7 @@ namespace FuncMethodCmd
                 Element.AppendChild(ChildNode);
 
                 ChildNode = xDoc.CreateElement("StartX");
-                // Whole-number doubles print without a decimal point (12 rather than 12.0), which
-                // is the only form an Int32 parse accepts.
+                // Whole-number doubles print without a decimal point (12 rather than 12.0).
                 ChildNode.InnerText = pattenFormatForXml.StartX[count].ToString();
                 Element.AppendChild(ChildNode);
 
@@ -296,10 +294,8 @@ namespace FuncMethodCmd
         /// </returns>
         public CommonExt.Setting_Format LoadSetting(string sURLPath)
         {
-            // Defaults are assigned before Load, but every case below reads xnCurrent without a
-            // null check. A file missing any element that has a case throws
-            // NullReferenceException, so the defaults only survive for SettingXML members that
-            // fall to default.
+            // Defaults are assigned before Load. An element the file does not hold is skipped, so
+            // its member keeps the default.
             CommonExt.Setting_Format SettingInformation = new CommonExt.Setting_Format();
             System.Xml.XmlDocument XmlDoc = new System.Xml.XmlDocument();
             XmlDoc.XmlResolver = null;
@@ -344,6 +340,8 @@ namespace FuncMethodCmd
                 // saved before the rename from loading.
                 xnList = XmlDoc.SelectNodes(String.Format("//Setting//{0}", value.ToString()));
                 xnCurrent = xnList.Item(0);
+                if (xnCurrent == null)
+                    continue;
 
                 switch (value)
                 {

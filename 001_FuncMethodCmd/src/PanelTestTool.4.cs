@@ -189,7 +189,8 @@ namespace FuncMethodCmd
             long time = 0;
             // For each pair of consecutive numbers (i-1, i), the break is the time of a point
             // numbered i that directly follows one numbered i-1. The inner loop keeps overwriting,
-            // so the latest such transition wins. If there is none, 0 is stored.
+            // so the latest such transition wins. If there is none, 0 is stored, and no point is
+            // renumbered after that break.
             for (int i = 2; i <= number; i++)
             {
                 for (int j = 1; j < PointLog.Count; j++)
@@ -226,7 +227,7 @@ namespace FuncMethodCmd
                 {
                     foreach (var point in PointLog)
                     {
-                        if (point.time > TimeBreak[i - 1])
+                        if (TimeBreak[i - 1] != 0 && point.time > TimeBreak[i - 1])
                         {
                             point.number = i + 1;
                         }
@@ -236,7 +237,7 @@ namespace FuncMethodCmd
                 {
                     foreach (var point in PointLog)
                     {
-                        if ((point.time > TimeBreak[i - 1]) && (point.time < TimeBreak[i]))
+                        if ((TimeBreak[i - 1] != 0) && (point.time > TimeBreak[i - 1]) && (point.time < TimeBreak[i]))
                         {
                             point.number = i + 1;
                         }

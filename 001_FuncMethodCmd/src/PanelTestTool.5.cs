@@ -94,21 +94,19 @@ namespace FuncMethodCmd
                         AAA.isCheckSumError = Dot[j].isCheckSumError;
                         AAA.checkSum = Dot[j].checkSum;
 
-                        // The first point of a pattern is always logged as a touch-down (Status 1)
-                        // with no time step.
+                        // Delta_T is the gap to the next point, not to the previous one, so
+                        // the last point of a pattern gets 0. Example: times 10.0, 18.5 and
+                        // 27.0 give Delta_T values of 8.5, 8.5 and 0.
+                        AAA.Delta_T = j == Dot.Length - 1 ? 0 : Math.Abs(Math.Round(Dot[j + 1].time - Dot[j].time, 3, MidpointRounding.ToEven));
+
+                        // The first point of a pattern is always logged as a touch-down (Status 1).
                         if (j == 0)
                         {
 
                             AAA.Status = 1;
-                            AAA.Delta_T = 0;
                         }
                         else
                         {
-                            // Delta_T is the gap to the next point, not to the previous one, so
-                            // the last point of a pattern gets 0. Example: times 10.0, 18.5 and
-                            // 27.0 give Delta_T values of 0, 8.5 and 0.
-                            AAA.Delta_T = j == Dot.Length - 1 ? 0 : Math.Abs(Math.Round(Dot[j + 1].time - Dot[j].time, 3, MidpointRounding.ToEven));
-
                             // A second raw byte of 0x00 or 0x10 marks a lift (Status 0). The next
                             // point that is not a lift is logged as a new touch-down (Status 1),
                             // and any other point as a move (Status 2).
@@ -186,10 +184,10 @@ namespace FuncMethodCmd
                         // band.
                         bool isAllInvalid = m_Panel_LocalVar.VarPanelTest_Multi.TotalLog.Where(x => x.iNumber == i).ToList().Where(x => !x.isBorder).ToList().Count == 0;
 
-                        // When border filtering applies, border points stay in place as zeros in
-                        // ArrayX/ArrayY and as (-999, -999) markers in Line. This keeps Line's
-                        // indices matched to the log rows, and the markers are skipped in the
-                        // fitted-line distances below.
+                        // When border filtering applies, only the points off the border are fitted
+                        // (ArrayX/ArrayY), and border points stay in Line as (-999, -999) markers.
+                        // This keeps Line's indices matched to the log rows, and the markers are
+                        // skipped in the fitted-line distances below.
                         if (isAllInvalid == false && m_Panel_LocalVar.PanelTestTool_Var.judgementCriteria != CommonExt.Judgemant_Criteria.Array && _isFilterBorderData)
                         {
 
@@ -198,17 +196,14 @@ namespace FuncMethodCmd
 
 
 
-                            ArrayX = new double[ValidCoordinate.Count];
-                            ArrayY = new double[ValidCoordinate.Count];
+                            ArrayX = ValidCoordinate.Where(x => !x.isBorder).Select(x => x.X_mm).ToArray();
+                            ArrayY = ValidCoordinate.Where(x => !x.isBorder).Select(x => x.Y_mm).ToArray();
 
                             Line.Clear();
                             for (int j = 0; j < ValidCoordinate.Count; j++)
                             {
                                 if (ValidCoordinate[j].isBorder == false)
                                 {
-                                    ArrayX[j] = ValidCoordinate[j].X_mm;
-                                    ArrayY[j] = ValidCoordinate[j].Y_mm;
-
                                     Line.Add(new PointD(ValidCoordinate[j].X_mm, ValidCoordinate[j].Y_mm));
                                 }
                                 else

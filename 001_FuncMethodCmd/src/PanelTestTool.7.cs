@@ -119,7 +119,7 @@ namespace FuncMethodCmd
                         // The sweep starts at the configured edge limit and raises it by 0.1 on
                         // each pass. Each pass counts failing border logs whose absolute value is
                         // at or above the current limit and appends one line to the note. The loop
-                        // ends once that share reaches 90 percent.
+                        // ends once that share falls to 10 percent, so 90 percent pass.
                         while (true)
                         {
                             int borderFailCount;
@@ -136,14 +136,14 @@ namespace FuncMethodCmd
                                 System.Collections.Generic.List<CommonExt.MultiPanelTest_VAR.LogFormate> borderLogsByLsm = borderLogs;
                                 borderFailCount = global::System.Linq.Enumerable.ToList<CommonExt.MultiPanelTest_VAR.LogFormate>(global::System.Linq.Enumerable.Where(borderLogsByLsm, y => !y.isPass && Math.Abs(y.LSM) >= dEdgeLimie)).Count;
                             }
-                            // Example: 45 of 50 border logs failing at the current limit gives
-                            // 90.000, which ends the sweep.
+                            // Example: 5 of 50 border logs failing at the current limit gives
+                            // 10.000, which ends the sweep.
                             double borderFailRate = global::System.Math.Round((double)borderFailCount / (double)borderLogs.Count * 100.0, 3, global::System.MidpointRounding.ToEven);
                             // Each line reads "<limit,rate%". The limit is printed with three
                             // decimals, so small drift from adding 0.1 repeatedly does not show,
                             // for example "<0.600,12.500%".
                             text += $"<{dEdgeLimie.ToString("#0.000")},{borderFailRate.ToString("#0.000")}%\r\n";
-                            if (borderFailRate >= 90.0)
+                            if (borderFailRate <= 10.0)
                             {
                                 break;
                             }
@@ -174,7 +174,7 @@ namespace FuncMethodCmd
                             }
                             double centerFailRate = global::System.Math.Round((double)centerFailCount / (double)nonBorderLogs.Count * 100.0, 3, global::System.MidpointRounding.ToEven);
                             text += $"<{dCenterLimie.ToString("#0.000")},{centerFailRate.ToString("#0.000")}%\r\n";
-                            if (centerFailRate >= 90.0)
+                            if (centerFailRate <= 10.0)
                             {
                                 break;
                             }
@@ -246,9 +246,9 @@ namespace FuncMethodCmd
                     }
                 }
                 // This is a pass rate per panel, not per point. Example: 3 of 4 border panels
-                // passing gives 75.000.
-                item.sBorderPassRate = global::System.Math.Round((double)borderPassPanelCount / (double)borderPanelCount * 100.0, 3, global::System.MidpointRounding.ToEven).ToString("#0.000");
-                item.sNonBorderPassRate = global::System.Math.Round((double)nonBorderPassPanelCount / (double)nonBorderPanelCount * 100.0, 3, global::System.MidpointRounding.ToEven).ToString("#0.000");
+                // passing gives 75.000, and no border panel gives N/A.
+                item.sBorderPassRate = ((borderPanelCount > 0) ? global::System.Math.Round((double)borderPassPanelCount / (double)borderPanelCount * 100.0, 3, global::System.MidpointRounding.ToEven).ToString("#0.000") : "N/A");
+                item.sNonBorderPassRate = ((nonBorderPanelCount > 0) ? global::System.Math.Round((double)nonBorderPassPanelCount / (double)nonBorderPanelCount * 100.0, 3, global::System.MidpointRounding.ToEven).ToString("#0.000") : "N/A");
             }
             // The statistics item is stored before the report rows are built. Every call appends
             // one more entry, whichever criterion or pattern applies.

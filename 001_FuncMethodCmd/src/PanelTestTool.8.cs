@@ -191,7 +191,8 @@ namespace FuncMethodCmd
 
                 try
                 {
-
+                    // The header lines are written anew for each workbook.
+                    TestCheckList.Clear();
                     TestCheckList.Add("==============================================================================");
                     TestCheckList.Add("WelroVik C-TP Utility : Panel Test");
                     TestCheckList.Add("Confidentiality Notice:");

@@ -48,7 +48,7 @@ namespace FuncMethodCmd
                 List<_SPEC_> varPaintTool_Setting = VarTestStatus.SPEC.FindAll(x => x.Name.Contains("Paint_")).ToList();
 
                 LocalVariable.VarSenTest_Multi.m_TimerStart = false;
-                LocalVariable.VarSenTest_Multi.m_OnRepaintEvent = true;
+                LocalVariable.VarSenTest_Multi.m_OnRepaintEvent = false;
 
                 foreach (var Pattern in lsPattern)
                 {

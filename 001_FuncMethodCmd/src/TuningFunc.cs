@@ -227,10 +227,16 @@ namespace FuncMethodCmd
             // XML_Buff receives the decoded lines, which vbDecodePTL searches for IC_Name.
             TPL_Process.DecodeTPL(FilePath, out strFilePath, out XML_Buff);
                         
-            bool ret = LoadXml(strFilePath, ref _XMLContent, page2GroupEn);
-            // The decoded XML is an intermediate file and is deleted once parsed.
-            File.Delete(strFilePath);
-            return ret;
+            // The decoded XML is an intermediate file and is deleted once parsed, even when the
+            // parse throws.
+            try
+            {
+                return LoadXml(strFilePath, ref _XMLContent, page2GroupEn);
+            }
+            finally
+            {
+                File.Delete(strFilePath);
+            }
         }
 
         /// <summary>
@@ -264,7 +270,7 @@ namespace FuncMethodCmd
                 else
                     strMsg = "TPL 檔案找不到!\n";
 
-                LocalVariable.Var_Multi.MultiDev_SendMSG(StaticVar.MainFormHandle, enWM_MSG.WM_SENDERR_TUNING, (strMsg + LocalVariable.TuningVar.strTPLPathandFileName), "");
+                LocalVariable.Var_Multi.MultiDev_SendMSG(StaticVar.MainFormHandle, enWM_MSG.WM_SENDERR_TUNING, (strMsg + LocalVariable.TuningVar.strTPLPath), "");
                 return false;
             }
             // The "old" layout is tried first and wins when both folders hold the file.
@@ -661,21 +667,17 @@ namespace FuncMethodCmd
             if (LocalVariable.TuningVar.inFWEnabledModes == 1)
                 return;
 
-            // One bucket per mode carries this group's name, in mode order. The code below indexes
-            // three of them, so at least three buckets are assumed, and the same cell index must
-            // name the same parameter in each.
+            // One bucket per mode carries this group's name, in mode order, and the same cell index
+            // must name the same parameter in each; every bucket is kept in step.
             List<TuningVariable.XML_DATA> cloneParameter = LocalVariable.TuningVar.lsGroup.FindAll(x => x.strPageName == groupName);
 
             if (cloneParameter[0].lsTuningVar[inSelcetCellIndex].boShare)
             {
                 int group1 = cloneParameter[0].lsTuningVar[inSelcetCellIndex].alValue[0];
-                int group2 = cloneParameter[1].lsTuningVar[inSelcetCellIndex].alValue[0];
-                int group3 = cloneParameter[2].lsTuningVar[inSelcetCellIndex].alValue[0];
-                if (group1 != group2 || group1 != group3)
+                if (cloneParameter.Any(x => x.lsTuningVar[inSelcetCellIndex].alValue[0] != group1))
                 {
-                    cloneParameter[0].lsTuningVar[inSelcetCellIndex].alValue[0] = inCellValue;
-                    cloneParameter[1].lsTuningVar[inSelcetCellIndex].alValue[0] = inCellValue;
-                    cloneParameter[2].lsTuningVar[inSelcetCellIndex].alValue[0] = inCellValue;
+                    foreach (TuningVariable.XML_DATA clone in cloneParameter)
+                        clone.lsTuningVar[inSelcetCellIndex].alValue[0] = inCellValue;
                 }
             }
         }
