@@ -112,6 +112,10 @@ namespace ITS.Tests
             Assert.Equal(new double[] { 3, 6 }, back.EndY);
             Assert.Equal(new[] { 6, 6 }, back.iMax_Y);
 
+            // A file saved without DrawCircle reads it as false.
+            File.WriteAllText(pattern.sURL, File.ReadAllText(pattern.sURL).Replace("<DrawCircle>False</DrawCircle>", ""));
+            Assert.Equal(new[] { 1, 2 }, tool.ReadAllPatternXMLData(pattern.sURL).iNumber);
+
             // A DrawCount that disagrees with the items reads back as an empty pattern.
             File.WriteAllText(pattern.sURL, File.ReadAllText(pattern.sURL).Replace("<DrawCount>2</DrawCount>", "<DrawCount>3</DrawCount>"));
             back = tool.ReadAllPatternXMLData(pattern.sURL);

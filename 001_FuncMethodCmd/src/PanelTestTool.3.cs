@@ -71,22 +71,21 @@ namespace FuncMethodCmd
                 switch (value)
                 {
                     case PanelTestPatternXML.DrawCount:
-                        // Item(0) of an empty node list is null, so a file without this element
-                        // throws NullReferenceException on the next line. The same holds for
-                        // ContinuouslyDrawing and DrawCircle.
+                        // Item(0) of an empty node list is null: a file without this element
+                        // keeps the default (0 items, false for ContinuouslyDrawing and DrawCircle).
                         xnList = XmlDoc.SelectNodes("//Patten//" + value.ToString());
                         xnCurrent = xnList.Item(0);
-                        iCount = Convert.ToInt32(xnCurrent.InnerText);
+                        iCount = (xnCurrent == null) ? 0 : Convert.ToInt32(xnCurrent.InnerText);
                         break;
                     case CommonExt.PanelTestPatternXML.ContinuouslyDrawing:
                         xnList = XmlDoc.SelectNodes("//Patten//" + value.ToString());
                         xnCurrent = xnList.Item(0);
-                        _PattenFormatForXml.isContinuouslyDrawing = Convert.ToBoolean(xnCurrent.InnerText);
+                        _PattenFormatForXml.isContinuouslyDrawing = xnCurrent != null && Convert.ToBoolean(xnCurrent.InnerText);
                         break;
                     case PanelTestPatternXML.DrawCircle:
                         xnList = XmlDoc.SelectNodes("//Patten//" + value.ToString());
                         xnCurrent = xnList.Item(0);
-                        _PattenFormatForXml.isDrawingCircle = Convert.ToBoolean(xnCurrent.InnerText);
+                        _PattenFormatForXml.isDrawingCircle = xnCurrent != null && Convert.ToBoolean(xnCurrent.InnerText);
                         break;
                     case CommonExt.PanelTestPatternXML.Number:
                         // Any style other than Dot is read from PattenLine elements. The
