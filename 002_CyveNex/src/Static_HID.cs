@@ -327,100 +327,101 @@ namespace CyveNex
                 SetupDiDestroyDeviceInfoList(device_info_handle);
                 return ErrMsg.HID_ErrCodes.IndexOutOfBoundary;
             }
-            //query device hardware id first
-            StringBuilder lpBuffer = new StringBuilder(@"");
-            lpBuffer.Capacity = 1000; //SetupDiGetDeviceRegistryProperty required large enough to get all info
-            //get compatible ID , hardware ID
-            if (DefineFunc.SetupDiGetDeviceRegistryPropertyA(device_info_handle, deviceInfoData, (uint)DefineFunc.DevicePropertyKey.SPDRP_COMPATIBLEIDS, 0, lpBuffer, 1000, IntPtr.Zero))
+            // The info set is destroyed on every return from here on.
+            try
             {
-                //Check its cpatible ID
-                if (StaticVar.Manual_Assignment_HidOverI2c != "False")
+                //query device hardware id first
+                StringBuilder lpBuffer = new StringBuilder(@"");
+                lpBuffer.Capacity = 1000; //SetupDiGetDeviceRegistryProperty required large enough to get all info
+                //get compatible ID , hardware ID
+                if (DefineFunc.SetupDiGetDeviceRegistryPropertyA(device_info_handle, deviceInfoData, (uint)DefineFunc.DevicePropertyKey.SPDRP_COMPATIBLEIDS, 0, lpBuffer, 1000, IntPtr.Zero))
                 {
-                    StaticVar.LogWrite("[HID over I2C]  CID = {0}\r\n", lpBuffer.ToString());
-                }
-                // A device passes this step if its compatible IDs contain PNP0C50 or any "ACPI"
-                // text.
-                if (!lpBuffer.ToString().Contains(DefineFunc.CompatibleID.PNP0C50.ToString()) && !lpBuffer.ToString().Contains("ACPI"))
-                {
-                    SetupDiDestroyDeviceInfoList(device_info_handle);
-                    return ErrMsg.HID_ErrCodes._CID_VenNumberInvalid;
-                }
-                // Check Hardware ID
-                StringBuilder HWIDbuff = new StringBuilder(@"");
-                              HWIDbuff.Capacity = 1000;
-                if (DefineFunc.SetupDiGetDeviceRegistryPropertyA(device_info_handle, deviceInfoData, (uint)DefineFunc.DevicePropertyKey.SPDRP_HARDWAREID, 0, HWIDbuff, 1000, IntPtr.Zero))
-                {
+                    //Check its cpatible ID
                     if (StaticVar.Manual_Assignment_HidOverI2c != "False")
                     {
-                        StaticVar.LogWrite("[HID over I2C]  HWID = {0}\r\n", HWIDbuff.ToString());
+                        StaticVar.LogWrite("[HID over I2C]  CID = {0}\r\n", lpBuffer.ToString());
                     }
-                    // The vendor part is taken from between "ACPI\VEN_" and "&DEV_". The device
-                    // part is taken after "DEV_". For a hardware ID "ACPI\VEN_ABCD&DEV_0001" the
-                    // pair "abcd" + "0001" gives "abcd0001".
-                    System.Text.RegularExpressions.Match regMatch = System.Text.RegularExpressions.Regex.Match(HWIDbuff.ToString(), @"(?<=ACPI\\VEN_)(\w*)(?=&DEV_)");
-                    string HWID_Ven_str =  regMatch.Groups[0].ToString();
-                    if (StaticVar.Manual_Assignment_HidOverI2c != "False")
+                    // A device passes this step if its compatible IDs contain PNP0C50 or any "ACPI"
+                    // text.
+                    if (!lpBuffer.ToString().Contains(DefineFunc.CompatibleID.PNP0C50.ToString()) && !lpBuffer.ToString().Contains("ACPI"))
                     {
-                        StaticVar.LogWrite("[HID over I2C]  HWID_1st = {0}\r\n", HWID_Ven_str);
-                    }
-                    if (HWID_Ven_str == "")
-                    {
-                        SetupDiDestroyDeviceInfoList(device_info_handle);
                         return ErrMsg.HID_ErrCodes._CID_VenNumberInvalid;
                     }
-                    else
+                    // Check Hardware ID
+                    StringBuilder HWIDbuff = new StringBuilder(@"");
+                                  HWIDbuff.Capacity = 1000;
+                    if (DefineFunc.SetupDiGetDeviceRegistryPropertyA(device_info_handle, deviceInfoData, (uint)DefineFunc.DevicePropertyKey.SPDRP_HARDWAREID, 0, HWIDbuff, 1000, IntPtr.Zero))
                     {
-                        regMatch = System.Text.RegularExpressions.Regex.Match(HWIDbuff.ToString(), @"(?<=DEV_)(\w*)");
-                        string HWID_Dev_str = regMatch.Groups[0].ToString();
-
                         if (StaticVar.Manual_Assignment_HidOverI2c != "False")
                         {
-                            StaticVar.LogWrite("[HID over I2C]  HWID_2nd = {0}\r\n", HWID_Dev_str);
+                            StaticVar.LogWrite("[HID over I2C]  HWID = {0}\r\n", HWIDbuff.ToString());
                         }
-                        if (HWID_Dev_str == "")
+                        // The vendor part is taken from between "ACPI\VEN_" and "&DEV_". The device
+                        // part is taken after "DEV_". For a hardware ID "ACPI\VEN_ABCD&DEV_0001" the
+                        // pair "abcd" + "0001" gives "abcd0001".
+                        System.Text.RegularExpressions.Match regMatch = System.Text.RegularExpressions.Regex.Match(HWIDbuff.ToString(), @"(?<=ACPI\\VEN_)(\w*)(?=&DEV_)");
+                        string HWID_Ven_str =  regMatch.Groups[0].ToString();
+                        if (StaticVar.Manual_Assignment_HidOverI2c != "False")
                         {
-                            SetupDiDestroyDeviceInfoList(device_info_handle);
+                            StaticVar.LogWrite("[HID over I2C]  HWID_1st = {0}\r\n", HWID_Ven_str);
+                        }
+                        if (HWID_Ven_str == "")
+                        {
                             return ErrMsg.HID_ErrCodes._CID_VenNumberInvalid;
                         }
                         else
                         {
-                            string strTmp = string.Format("{0}{1}", HWID_Ven_str.ToLower(), HWID_Dev_str.ToLower());
+                            regMatch = System.Text.RegularExpressions.Regex.Match(HWIDbuff.ToString(), @"(?<=DEV_)(\w*)");
+                            string HWID_Dev_str = regMatch.Groups[0].ToString();
+
                             if (StaticVar.Manual_Assignment_HidOverI2c != "False")
                             {
-                                StaticVar.LogWrite("[HID over I2C]  HWID_1st+2nd = {0} path_str = {1}\r\n", strTmp, dev_path_str);
+                                StaticVar.LogWrite("[HID over I2C]  HWID_2nd = {0}\r\n", HWID_Dev_str);
                             }
-                            // The lowercase vendor+device string must equal the token taken from
-                            // the HID device path exactly.
-                            if (strTmp == dev_path_str)
+                            if (HWID_Dev_str == "")
                             {
-                                SetupDiDestroyDeviceInfoList(device_info_handle);
-                                return ErrMsg.HID_ErrCodes._CID_IDMatch;
+                                return ErrMsg.HID_ErrCodes._CID_VenNumberInvalid;
                             }
                             else
                             {
-                                // As a fallback, a device also matches when the manual-assignment
-                                // setting holds its full hardware ID string.
-                                if (StaticVar.Manual_Assignment_HidOverI2c == HWIDbuff.ToString())
+                                string strTmp = string.Format("{0}{1}", HWID_Ven_str.ToLower(), HWID_Dev_str.ToLower());
+                                if (StaticVar.Manual_Assignment_HidOverI2c != "False")
                                 {
-                                    SetupDiDestroyDeviceInfoList(device_info_handle);
+                                    StaticVar.LogWrite("[HID over I2C]  HWID_1st+2nd = {0} path_str = {1}\r\n", strTmp, dev_path_str);
+                                }
+                                // The lowercase vendor+device string must equal the token taken from
+                                // the HID device path exactly.
+                                if (strTmp == dev_path_str)
+                                {
                                     return ErrMsg.HID_ErrCodes._CID_IDMatch;
                                 }
                                 else
                                 {
-                                    SetupDiDestroyDeviceInfoList(device_info_handle);
-                                    return ErrMsg.HID_ErrCodes._CID_VenNumberInvalid;//遞迴比到最後仍沒有相符者，表示不是 HID_over_I2C device，繼續下一個比對
+                                    // As a fallback, a device also matches when the manual-assignment
+                                    // setting holds its full hardware ID string.
+                                    if (StaticVar.Manual_Assignment_HidOverI2c == HWIDbuff.ToString())
+                                    {
+                                        return ErrMsg.HID_ErrCodes._CID_IDMatch;
+                                    }
+                                    else
+                                    {
+                                        return ErrMsg.HID_ErrCodes._CID_VenNumberInvalid;//遞迴比到最後仍沒有相符者，表示不是 HID_over_I2C device，繼續下一個比對
+                                    }
                                 }
                             }
                         }
                     }
+                    //end of Check its cpatible ID
                 }
-                //end of Check its cpatible ID
-            }
 
-            // Returns 0 when the compatible-ID property cannot be read. Because 0 is neither a
-            // match nor IndexOutOfBoundary, the caller's loop moves on to the next index.
-            SetupDiDestroyDeviceInfoList(device_info_handle);
-            return 0;
+                // Returns 0 when the compatible-ID property cannot be read. Because 0 is neither a
+                // match nor IndexOutOfBoundary, the caller's loop moves on to the next index.
+                return 0;
+            }
+            finally
+            {
+                SetupDiDestroyDeviceInfoList(device_info_handle);
+            }
         }
         public static bool Win10_Judge_HIDoverI2C_Dev(string strDevicePath)
         {
