@@ -295,7 +295,6 @@ namespace ThirdPartyTools
         /// <returns></returns>
         public int HexStringToInt(String str, HEX_TYPE HexType, out String ErrStr)
         {
-            int ReturnValue;
             String HexStr = "";
 
             str = str.Trim().ToUpper();
@@ -347,8 +346,7 @@ namespace ThirdPartyTools
             {
                 // Values from 80000000 to FFFFFFFF parse as negative ints; non-hex text throws
                 // FormatException.
-                ReturnValue = Int32.Parse(HexStr, System.Globalization.NumberStyles.HexNumber);
-                return ReturnValue;
+                return Int32.Parse(HexStr, System.Globalization.NumberStyles.HexNumber);
             }
 
             return 0;
@@ -379,8 +377,7 @@ namespace ThirdPartyTools
             }
             else if (HexType == HEX_TYPE.BIG_ENDIAN)
             {
-                int jj = iLen * 2;
-                for (int j = 0; j < jj; j = j + 2)
+                for (int j = 0; j < iLen * 2; j = j + 2)
                     Value = Value + "0x" + HexStr.Substring(j, 2) + ",";
             }
 
@@ -622,7 +619,7 @@ namespace ThirdPartyTools
 
             // With count equal to the rounded-up size, each part comes out at 1 MB, e.g. 2.5 MB
             // gives 3 parts of 1048576 bytes.
-            int outFileSize = (int)Math.Ceiling(((double)fileSize / count)) * 1024 * 1024;
+            int outFileSize = (int)Math.Ceiling(fileSize / count) * 1024 * 1024;
 
             System.IO.FileStream Tmpfs = new System.IO.FileStream(file.ToString(), System.IO.FileMode.OpenOrCreate
                 , System.IO.FileAccess.Read);

@@ -19,8 +19,7 @@ namespace ThirdPartyTools
         {
             // This gives the position in GetValues order, which is sorted by unsigned value, not
             // by declaration order. A value that is not defined gives -1.
-            int index = Array.IndexOf(System.Enum.GetValues(value.GetType()), value);
-            return index;
+            return Array.IndexOf(System.Enum.GetValues(value.GetType()), value);
         }
 
         /// <summary>
@@ -239,19 +238,17 @@ namespace ThirdPartyTools
             // found, so duplicate descriptions can appear.
             enumValList.AddRange(from val in cast_list select (T)Enum.Parse(enumType, val.ToString()));
 
-            List<string> aaa = new List<string>();
+            List<string> descriptionList = new List<string>();
 
-            foreach (T item in enumValList)
+            foreach (T value in enumValList)
             {
-                T value = item;
-
                 FieldInfo fi = value.GetType().GetField(value.ToString());
 
                 DescriptionAttribute[] attributes = (DescriptionAttribute[])fi.GetCustomAttributes(typeof(DescriptionAttribute), false);
 
-                aaa.Add((attributes.Length > 0) ? attributes[0].Description : value.ToString());
+                descriptionList.Add((attributes.Length > 0) ? attributes[0].Description : value.ToString());
             }
-            return aaa;
+            return descriptionList;
         }
 
         /// <summary>
@@ -321,10 +318,10 @@ namespace ThirdPartyTools
             // so a short description can match another member.
             foreach (var field in t.GetFields())
             {
-                var ddd = System.Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute)) as DescriptionAttribute;
-                if (ddd != null)
+                var attribute = System.Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute)) as DescriptionAttribute;
+                if (attribute != null)
                 {
-                    if (ddd.Description.Contains(description))
+                    if (attribute.Description.Contains(description))
                         return true;
                 }
                 else
@@ -354,10 +351,10 @@ namespace ThirdPartyTools
             // whose description contains it wins. For example, "On" gives "On", not "Turn On".
             foreach (var field in t.GetFields().OrderBy(x => (System.Attribute.GetCustomAttribute(x, typeof(DescriptionAttribute)) as DescriptionAttribute)?.Description != description))
             {
-                var ddd = System.Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute)) as DescriptionAttribute;
-                if (ddd != null)
+                var attribute = System.Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute)) as DescriptionAttribute;
+                if (attribute != null)
                 {
-                    if (ddd.Description.Contains(description))
+                    if (attribute.Description.Contains(description))
                         return (T)field.GetValue(null);
                 }
                 else
@@ -386,11 +383,11 @@ namespace ThirdPartyTools
             }
             foreach (var field in t.GetFields())
             {
-                var ddd = System.Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute)) as DescriptionAttribute;
-                if (ddd != null)
+                var attribute = System.Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute)) as DescriptionAttribute;
+                if (attribute != null)
                 {
                     //依照Description欄位檢查，若要使用原本值檢查，則使用else內的if
-                    if (ddd.Description.Equals(description))
+                    if (attribute.Description.Equals(description))
                         return (T)field.GetValue(null);
                 }
                 else

@@ -128,27 +128,26 @@ namespace ThirdPartyTools
         {
             // The exception fallbacks make invalid UTF-8 bytes throw instead of becoming
             // replacement characters. That throw is the signal this method relies on.
-            Encoding encoding2 = System.Text.Encoding.GetEncoding("utf-8", new EncoderExceptionFallback(), new DecoderExceptionFallback());
+            Encoding encoding = System.Text.Encoding.GetEncoding("utf-8", new EncoderExceptionFallback(), new DecoderExceptionFallback());
 
-            bool bol = false;
+            bool bANSI = false;
             // Only the first line is decoded, so invalid bytes further down the file are not
             // detected.
-            using (StreamReader reader2 = new StreamReader(_Path, encoding2, true, 1024))
+            using (StreamReader reader = new StreamReader(_Path, encoding, true, 1024))
             {
                 try
                 {
-                    string test = reader2.ReadLine();
-                    string temp_Encoding = reader2.CurrentEncoding.BodyName;
+                    reader.ReadLine();
                 }
                 catch (Exception ex)
                 {
                     Console.WriteLine(ex.Message);
                     // Any exception on the first line, including an I/O error, is treated as
                     // meaning the file is not UTF-8.
-                    bol = true;
+                    bANSI = true;
                 }
             }
-            return bol;
+            return bANSI;
         }
         private bool IsFileContainsBOM(string _Path)
         {
@@ -475,7 +474,7 @@ namespace ThirdPartyTools
                     {
                         // One char is dropped so the last entry's terminating '\0' does not
                         // produce a trailing empty string. Inner whitespace is kept on this path.
-                        string getStr = System.Runtime.InteropServices.Marshal.PtrToStringAuto(RetVal, (int)bufferLeng - 1);
+                        string getStr = System.Runtime.InteropServices.Marshal.PtrToStringAuto(RetVal, bufferLeng - 1);
                         System.Runtime.InteropServices.Marshal.FreeCoTaskMem(RetVal);
                         string[] ret = getStr.Split('\0');
                         return ret.ToList(); //string to list
@@ -563,7 +562,7 @@ namespace ThirdPartyTools
         {
             // The value must hold "key=value" entries each ending in '\0', with an extra '\0' at
             // the end. The section's old contents are replaced.
-            UInt32 result = NativeMethods.WritePrivateProfileSection(
+            NativeMethods.WritePrivateProfileSection(
                 IN_Section, IN_Value.ToString(), _FilePath);
         }
 

@@ -36,8 +36,8 @@ namespace ThirdPartyTools
                 SumY2 += Math.Pow(Ys.ElementAt(i) - avgY, 2.0);
                 SumXY += ((Xs.ElementAt(i) - avgX) * (Ys.ElementAt(i) - avgY));
             }
-            SumXY /= (double)n;
-            LowwerSum = 2.0 * SumXY * (double)n;
+            SumXY /= n;
+            LowwerSum = 2.0 * SumXY * n;
             UpperSum = (SumY2 - SumX2);
             // Slope = (Syy - Sxx + sqrt((Syy - Sxx)^2 + 4*Sxy^2)) / (2*Sxy). For points
             // (0,0),(1,2),(2,4): Sxx=2, Syy=8, Sxy=4, giving (6+10)/8 = 2. When Sxy is zero the
