@@ -192,8 +192,8 @@ namespace CyveNex
                     // Only the interface carrying the firmware report is kept. It must have
                     // 64-byte input and output reports, usage 0x01 and vendor usage page 0xFF00.
                     // Any other interface of the same device is skipped.
-                    bool HaveFWReport = hidCaps.OutputReportByteLength == 64;
-                         HaveFWReport &= hidCaps.InputReportByteLength == 64;
+                    bool HaveFWReport = hidCaps.OutputReportByteLength == Command.REPORT_LEN;
+                         HaveFWReport &= hidCaps.InputReportByteLength == Command.REPORT_LEN;
                          HaveFWReport &= hidCaps.Usage == 0x01;
                          HaveFWReport &= hidCaps.UsagePage == 0xFF00;
                     if (!HaveFWReport)
@@ -201,9 +201,6 @@ namespace CyveNex
                         CloseHandle(hidHandle);
                         continue;
                     }
-
-                    StringBuilder lpBuffer = new StringBuilder(@"");
-                                  lpBuffer.Capacity = 1000;
 
                     USBHID_DATA usbHidData = new USBHID_DATA();
                     usbHidData.UI_Idx = INVALID_VALUE;
@@ -317,10 +314,10 @@ namespace CyveNex
             SP_DEVINFO_DATA_2 deviceInfoData = new SP_DEVINFO_DATA_2();
             // cbSize must match the native SP_DEVINFO_DATA size: 32 bytes in a 64-bit process and
             // 28 bytes in a 32-bit one. Setup API rejects any other size.
-            deviceInfoData.cbSize = ((IntPtr.Size == 8) ? ((int)32) : ((int)28));
-            deviceInfoData.DevInst = (int)0;
+            deviceInfoData.cbSize = (IntPtr.Size == 8) ? 32 : 28;
+            deviceInfoData.DevInst = 0;
             deviceInfoData.ClassGuid = Guid.Empty;
-            deviceInfoData.Reserved = (ulong)0;
+            deviceInfoData.Reserved = 0;
             ret = DefineFunc.SetupDiEnumDeviceInfo(device_info_handle, DeviceIndex, deviceInfoData);
             if (!ret)
             {
@@ -489,16 +486,15 @@ namespace CyveNex
             USBHID_DATA NowExecuteDev = StaticVar.lsMain_USBDevInfo.FirstOrDefault(x => x.NowDevStatus == DevStatus.Busying); //取得正在進行更新的裝置
             foreach (var NewDetectedDev in m_New_USBDevInfo)
             {
-                USBHID_DATA FlagItem = NewDetectedDev;
                 for (int i = 0; i < StaticVar.lsMain_USBDevInfo.Length; ++i)
                 {
                     if (StaticVar.lsMain_USBDevInfo[i].NowDevStatus == DevStatus.Busying)
                     {
                         // The new detection replaces the busy entry on the same Port_Chain. The
                         // entry's UI_Idx is restored afterwards so its UI position does not move.
-                        if (FlagItem.Port_Info.Port_Chain == NowExecuteDev.Port_Info.Port_Chain)
+                        if (NewDetectedDev.Port_Info.Port_Chain == NowExecuteDev.Port_Info.Port_Chain)
                         {
-                            StaticVar.lsMain_USBDevInfo[i] = FlagItem;
+                            StaticVar.lsMain_USBDevInfo[i] = NewDetectedDev;
                             StaticVar.lsMain_USBDevInfo[i].UI_Idx = NowExecuteDev.UI_Idx;
 
                             result = true;
@@ -512,8 +508,7 @@ namespace CyveNex
 
         private static bool HID_SwitchMode_Remove() //HID, Main, Boot loader 模式切換
         {
-            List<USBHID_DATA> NotExistedList = new List<USBHID_DATA>();
-            NotExistedList = (from x in StaticVar.lsMain_USBDevInfo where x.NowDevStatus == DevStatus.Busying  select x).ToList();
+            List<USBHID_DATA> NotExistedList = (from x in StaticVar.lsMain_USBDevInfo where x.NowDevStatus == DevStatus.Busying  select x).ToList();
             bool result = false;
 
             foreach (var NotExistedItem in NotExistedList)
@@ -632,8 +627,7 @@ namespace CyveNex
         public static bool SyncMaiDevInfoBuff(DevSyncStatus _DevStatus) //此方式為把變數寫入參考方式； C 語言中需由指標搭配 struct 達成
         {
             bool result = false;
-            DevSyncStatus Action = _DevStatus;
-            switch (Action)
+            switch (_DevStatus)
             {
                 case DevSyncStatus.AddDev:
                     result = AddDev();

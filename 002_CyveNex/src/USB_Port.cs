@@ -66,7 +66,7 @@ namespace CyveNex
                     continue;
 
                 int Idx = m_DeviceBinding_List.FindIndex(x => x.Port_Chain == DevLocation.LocationPath);
-                if (Idx == -1)
+                if (Idx == Static_HID.INVALID_VALUE)
                 {
                     string strPortID = DevLocation.LocationPath.Split('#').Last();
                     m_DeviceBinding_List.Add(new Device_Port_Binding(DevLocation.LocationPath, strPortID, DevLocation.InstanceID, new List<string>()));
