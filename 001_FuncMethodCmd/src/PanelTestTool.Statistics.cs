@@ -1,7 +1,5 @@
-using CheckList_Format = CommonExt.CheckList_Format;
-using Judgemant_Criteria = CommonExt.Judgemant_Criteria;
-using Pattern_Style = CommonExt.Pattern_Style;
-using StatisticsData = CommonExt.StatisticsData;
+using CommonExt;
+using CommonExt.MultiPanelTest_VAR;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,23 +14,23 @@ namespace FuncMethodCmd
         /// row set and row names depend on the judgement criterion, the pattern style and several
         /// option flags.
         /// </summary>
-        private System.Collections.Generic.List<CheckList_Format> AddStatisticsData(Pattern_Style patternStyle)
+        private List<CheckList_Format> AddStatisticsData(Pattern_Style patternStyle)
         {
-            System.Collections.Generic.List<CheckList_Format> checkList = new System.Collections.Generic.List<CheckList_Format>();
+            List<CheckList_Format> checkList = new List<CheckList_Format>();
             StatisticsData item = new StatisticsData();
             // Border and centre are decided only by isBorder. Each log goes into exactly one of
             // the two lists.
-            System.Collections.Generic.List<CommonExt.MultiPanelTest_VAR.LogFormate> nonBorderLogs = global::System.Linq.Enumerable.ToList<CommonExt.MultiPanelTest_VAR.LogFormate>(global::System.Linq.Enumerable.Where<CommonExt.MultiPanelTest_VAR.LogFormate>(m_Panel_LocalVar.VarPanelTest_Multi.TotalLog, x => !x.isBorder));
-            System.Collections.Generic.List<CommonExt.MultiPanelTest_VAR.LogFormate> borderLogs = global::System.Linq.Enumerable.ToList<CommonExt.MultiPanelTest_VAR.LogFormate>(global::System.Linq.Enumerable.Where<CommonExt.MultiPanelTest_VAR.LogFormate>(m_Panel_LocalVar.VarPanelTest_Multi.TotalLog, x => x.isBorder));
+            List<LogFormate> nonBorderLogs = m_Panel_LocalVar.VarPanelTest_Multi.TotalLog.Where(x => !x.isBorder).ToList();
+            List<LogFormate> borderLogs = m_Panel_LocalVar.VarPanelTest_Multi.TotalLog.Where(x => x.isBorder).ToList();
             // Logs whose LSM equals -999.0 are removed from both lists before any count is made.
             // They affect neither the overall PASS/FAIL nor the max, average, min, pass-rate and
             // spread figures.
-            nonBorderLogs = global::System.Linq.Enumerable.ToList<CommonExt.MultiPanelTest_VAR.LogFormate>(global::System.Linq.Enumerable.Where<CommonExt.MultiPanelTest_VAR.LogFormate>(nonBorderLogs, x => x.LSM != -999.0));
-            borderLogs = global::System.Linq.Enumerable.ToList<CommonExt.MultiPanelTest_VAR.LogFormate>(global::System.Linq.Enumerable.Where<CommonExt.MultiPanelTest_VAR.LogFormate>(borderLogs, x => x.LSM != -999.0));
+            nonBorderLogs = nonBorderLogs.Where(x => x.LSM != -999.0).ToList();
+            borderLogs = borderLogs.Where(x => x.LSM != -999.0).ToList();
             // Pass counts are taken after the -999.0 filter, so they always refer to the same logs
             // as the list counts they are divided by.
-            double borderPassCount = global::System.Linq.Enumerable.ToList<CommonExt.MultiPanelTest_VAR.LogFormate>(global::System.Linq.Enumerable.Where<CommonExt.MultiPanelTest_VAR.LogFormate>(borderLogs, x => x.isPass)).Count;
-            double nonBorderPassCount = global::System.Linq.Enumerable.ToList<CommonExt.MultiPanelTest_VAR.LogFormate>(global::System.Linq.Enumerable.Where<CommonExt.MultiPanelTest_VAR.LogFormate>(nonBorderLogs, x => x.isPass)).Count;
+            double borderPassCount = borderLogs.Where(x => x.isPass).ToList().Count;
+            double nonBorderPassCount = nonBorderLogs.Where(x => x.isPass).ToList().Count;
             // An empty list compares 0 with 0 and counts as passing. A run with no usable logs
             // therefore reports PASS. The pass counts are doubles holding whole numbers, so they
             // compare exactly with the list counts.
@@ -47,51 +45,51 @@ namespace FuncMethodCmd
             {
                 // The "#0.000" format always shows three decimals, for example 0.1234 becomes
                 // "0.123" and 2 becomes "2.000".
-                item.sBorderMax = ((borderLogs.Count > 0) ? global::System.Linq.Enumerable.Max<CommonExt.MultiPanelTest_VAR.LogFormate>(borderLogs, x => x.Tolerance).ToString("#0.000") : "N/A");
+                item.sBorderMax = ((borderLogs.Count > 0) ? borderLogs.Max(x => x.Tolerance).ToString("#0.000") : "N/A");
             }
             else
             {
-                item.sBorderMax = ((borderLogs.Count > 0) ? global::System.Linq.Enumerable.Max<CommonExt.MultiPanelTest_VAR.LogFormate>(borderLogs, x => x.LSM).ToString("#0.000") : "N/A");
+                item.sBorderMax = ((borderLogs.Count > 0) ? borderLogs.Max(x => x.LSM).ToString("#0.000") : "N/A");
             }
             if (m_Panel_LocalVar.PanelTestTool_Var.judgementCriteria == Judgemant_Criteria.GoldenSample)
             {
-                item.sBorderAverage = ((borderLogs.Count > 0) ? global::System.Linq.Enumerable.Average(borderLogs, x => x.Tolerance).ToString("#0.000") : "N/A");
+                item.sBorderAverage = ((borderLogs.Count > 0) ? borderLogs.Average(x => x.Tolerance).ToString("#0.000") : "N/A");
             }
             else
             {
-                item.sBorderAverage = ((borderLogs.Count > 0) ? global::System.Linq.Enumerable.Average(borderLogs, x => x.LSM).ToString("#0.000") : "N/A");
+                item.sBorderAverage = ((borderLogs.Count > 0) ? borderLogs.Average(x => x.LSM).ToString("#0.000") : "N/A");
             }
             if (m_Panel_LocalVar.PanelTestTool_Var.judgementCriteria == Judgemant_Criteria.GoldenSample)
             {
-                item.sBorderMin = ((borderLogs.Count > 0) ? global::System.Linq.Enumerable.Min<CommonExt.MultiPanelTest_VAR.LogFormate>(borderLogs, x => x.Tolerance).ToString("#0.000") : "N/A");
+                item.sBorderMin = ((borderLogs.Count > 0) ? borderLogs.Min(x => x.Tolerance).ToString("#0.000") : "N/A");
             }
             else
             {
-                item.sBorderMin = ((borderLogs.Count > 0) ? global::System.Linq.Enumerable.Min<CommonExt.MultiPanelTest_VAR.LogFormate>(borderLogs, x => x.LSM).ToString("#0.000") : "N/A");
+                item.sBorderMin = ((borderLogs.Count > 0) ? borderLogs.Min(x => x.LSM).ToString("#0.000") : "N/A");
             }
             if (m_Panel_LocalVar.PanelTestTool_Var.judgementCriteria == Judgemant_Criteria.GoldenSample)
             {
-                item.sNonBorderMax = ((nonBorderLogs.Count > 0) ? global::System.Linq.Enumerable.Max<CommonExt.MultiPanelTest_VAR.LogFormate>(nonBorderLogs, x => x.Tolerance).ToString("#0.000") : "N/A");
+                item.sNonBorderMax = ((nonBorderLogs.Count > 0) ? nonBorderLogs.Max(x => x.Tolerance).ToString("#0.000") : "N/A");
             }
             else
             {
-                item.sNonBorderMax = ((nonBorderLogs.Count > 0) ? global::System.Linq.Enumerable.Max<CommonExt.MultiPanelTest_VAR.LogFormate>(nonBorderLogs, x => x.LSM).ToString("#0.000") : "N/A");
+                item.sNonBorderMax = ((nonBorderLogs.Count > 0) ? nonBorderLogs.Max(x => x.LSM).ToString("#0.000") : "N/A");
             }
             if (m_Panel_LocalVar.PanelTestTool_Var.judgementCriteria == Judgemant_Criteria.GoldenSample)
             {
-                item.sNonBorderAverage = ((nonBorderLogs.Count > 0) ? global::System.Linq.Enumerable.Average(nonBorderLogs, x => x.Tolerance).ToString("#0.000") : "N/A");
+                item.sNonBorderAverage = ((nonBorderLogs.Count > 0) ? nonBorderLogs.Average(x => x.Tolerance).ToString("#0.000") : "N/A");
             }
             else
             {
-                item.sNonBorderAverage = ((nonBorderLogs.Count > 0) ? global::System.Linq.Enumerable.Average(nonBorderLogs, x => x.LSM).ToString("#0.000") : "N/A");
+                item.sNonBorderAverage = ((nonBorderLogs.Count > 0) ? nonBorderLogs.Average(x => x.LSM).ToString("#0.000") : "N/A");
             }
             if (m_Panel_LocalVar.PanelTestTool_Var.judgementCriteria == Judgemant_Criteria.GoldenSample)
             {
-                item.sNonBorderMin = ((nonBorderLogs.Count > 0) ? global::System.Linq.Enumerable.Min<CommonExt.MultiPanelTest_VAR.LogFormate>(nonBorderLogs, x => x.Tolerance).ToString("#0.000") : "N/A");
+                item.sNonBorderMin = ((nonBorderLogs.Count > 0) ? nonBorderLogs.Min(x => x.Tolerance).ToString("#0.000") : "N/A");
             }
             else
             {
-                item.sNonBorderMin = ((nonBorderLogs.Count > 0) ? global::System.Linq.Enumerable.Min<CommonExt.MultiPanelTest_VAR.LogFormate>(nonBorderLogs, x => x.LSM).ToString("#0.000") : "N/A");
+                item.sNonBorderMin = ((nonBorderLogs.Count > 0) ? nonBorderLogs.Min(x => x.LSM).ToString("#0.000") : "N/A");
             }
             // With this option on, pass rates count individual points in the filtered lists. With
             // it off, the else branch counts whole panels instead.
@@ -101,11 +99,11 @@ namespace FuncMethodCmd
                 // step.
                 double dEdgeLimie = m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dEdgeLimit;
                 double dCenterLimie = m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dCenterLimit;
-                string text = string.Empty;
+                string sNote = string.Empty;
                 // This is the share of border points that passed, rounded to three decimals with
                 // banker's rounding. Example: 47 of 50 gives 94.000, and 1 of 3 gives 33.333.
-                item.sBorderPassRate = ((borderLogs.Count > 0) ? global::System.Math.Round((double)borderPassCount / (double)borderLogs.Count * 100.0, 3, global::System.MidpointRounding.ToEven).ToString("#0.000") : "N/A");
-                item.sNonBorderPassRate = ((nonBorderLogs.Count > 0) ? global::System.Math.Round((double)nonBorderPassCount / (double)nonBorderLogs.Count * 100.0, 3, global::System.MidpointRounding.ToEven).ToString("#0.000") : "N/A");
+                item.sBorderPassRate = ((borderLogs.Count > 0) ? Math.Round(borderPassCount / borderLogs.Count * 100.0, 3, MidpointRounding.ToEven).ToString("#0.000") : "N/A");
+                item.sNonBorderPassRate = ((nonBorderLogs.Count > 0) ? Math.Round(nonBorderPassCount / nonBorderLogs.Count * 100.0, 3, MidpointRounding.ToEven).ToString("#0.000") : "N/A");
                 // The note is cleared here so that a run without the sweep reports an empty note
                 // rather than leftover text.
                 item.sNote = "";
@@ -115,7 +113,7 @@ namespace FuncMethodCmd
                     // division by the border count away from zero.
                     if (borderLogs.Count > 0)
                     {
-                        text += "Border : \r\n";
+                        sNote += "Border : \r\n";
                         // The sweep starts at the configured edge limit and raises it by 0.1 on
                         // each pass. Each pass counts failing border logs whose absolute value is
                         // at or above the current limit and appends one line to the note. The loop
@@ -125,24 +123,22 @@ namespace FuncMethodCmd
                             int borderFailCount;
                             if (m_Panel_LocalVar.PanelTestTool_Var.judgementCriteria == Judgemant_Criteria.GoldenSample)
                             {
-                                System.Collections.Generic.List<CommonExt.MultiPanelTest_VAR.LogFormate> borderLogsByTolerance = borderLogs;
                                 // Under GoldenSample the sweep compares Tolerance. Other criteria
                                 // compare LSM, which matches the split used for the max, average
                                 // and min fields above.
-                                borderFailCount = global::System.Linq.Enumerable.ToList<CommonExt.MultiPanelTest_VAR.LogFormate>(global::System.Linq.Enumerable.Where(borderLogsByTolerance, y => !y.isPass && Math.Abs(y.Tolerance) >= dEdgeLimie)).Count;
+                                borderFailCount = borderLogs.Where(y => !y.isPass && Math.Abs(y.Tolerance) >= dEdgeLimie).ToList().Count;
                             }
                             else
                             {
-                                System.Collections.Generic.List<CommonExt.MultiPanelTest_VAR.LogFormate> borderLogsByLsm = borderLogs;
-                                borderFailCount = global::System.Linq.Enumerable.ToList<CommonExt.MultiPanelTest_VAR.LogFormate>(global::System.Linq.Enumerable.Where(borderLogsByLsm, y => !y.isPass && Math.Abs(y.LSM) >= dEdgeLimie)).Count;
+                                borderFailCount = borderLogs.Where(y => !y.isPass && Math.Abs(y.LSM) >= dEdgeLimie).ToList().Count;
                             }
                             // Example: 5 of 50 border logs failing at the current limit gives
                             // 10.000, which ends the sweep.
-                            double borderFailRate = global::System.Math.Round((double)borderFailCount / (double)borderLogs.Count * 100.0, 3, global::System.MidpointRounding.ToEven);
+                            double borderFailRate = Math.Round((double)borderFailCount / borderLogs.Count * 100.0, 3, MidpointRounding.ToEven);
                             // Each line reads "<limit,rate%". The limit is printed with three
                             // decimals, so small drift from adding 0.1 repeatedly does not show,
                             // for example "<0.600,12.500%".
-                            text += $"<{dEdgeLimie.ToString("#0.000")},{borderFailRate.ToString("#0.000")}%\r\n";
+                            sNote += $"<{dEdgeLimie.ToString("#0.000")},{borderFailRate.ToString("#0.000")}%\r\n";
                             if (borderFailRate <= 10.0)
                             {
                                 break;
@@ -156,7 +152,7 @@ namespace FuncMethodCmd
                     // reason.
                     if (nonBorderLogs.Count > 0)
                     {
-                        text += "AA : \r\n";
+                        sNote += "AA : \r\n";
                         // The centre sweep follows the same rules as the border sweep, using
                         // dCenterLimit and the non-border logs.
                         while (true)
@@ -164,16 +160,14 @@ namespace FuncMethodCmd
                             int centerFailCount;
                             if (m_Panel_LocalVar.PanelTestTool_Var.judgementCriteria == Judgemant_Criteria.GoldenSample)
                             {
-                                System.Collections.Generic.List<CommonExt.MultiPanelTest_VAR.LogFormate> centerLogsByTolerance = nonBorderLogs;
-                                centerFailCount = global::System.Linq.Enumerable.ToList<CommonExt.MultiPanelTest_VAR.LogFormate>(global::System.Linq.Enumerable.Where(centerLogsByTolerance, y => !y.isPass && Math.Abs(y.Tolerance) >= dCenterLimie)).Count;
+                                centerFailCount = nonBorderLogs.Where(y => !y.isPass && Math.Abs(y.Tolerance) >= dCenterLimie).ToList().Count;
                             }
                             else
                             {
-                                System.Collections.Generic.List<CommonExt.MultiPanelTest_VAR.LogFormate> centerLogsByLsm = nonBorderLogs;
-                                centerFailCount = global::System.Linq.Enumerable.ToList<CommonExt.MultiPanelTest_VAR.LogFormate>(global::System.Linq.Enumerable.Where(centerLogsByLsm, y => !y.isPass && Math.Abs(y.LSM) >= dCenterLimie)).Count;
+                                centerFailCount = nonBorderLogs.Where(y => !y.isPass && Math.Abs(y.LSM) >= dCenterLimie).ToList().Count;
                             }
-                            double centerFailRate = global::System.Math.Round((double)centerFailCount / (double)nonBorderLogs.Count * 100.0, 3, global::System.MidpointRounding.ToEven);
-                            text += $"<{dCenterLimie.ToString("#0.000")},{centerFailRate.ToString("#0.000")}%\r\n";
+                            double centerFailRate = Math.Round((double)centerFailCount / nonBorderLogs.Count * 100.0, 3, MidpointRounding.ToEven);
+                            sNote += $"<{dCenterLimie.ToString("#0.000")},{centerFailRate.ToString("#0.000")}%\r\n";
                             if (centerFailRate <= 10.0)
                             {
                                 break;
@@ -184,7 +178,7 @@ namespace FuncMethodCmd
                     }
                     // The note is filled only when the sweep option is on. Otherwise it stays the
                     // empty string set above.
-                    item.sNote = text;
+                    item.sNote = sNote;
                 }
             }
             else
@@ -201,7 +195,7 @@ namespace FuncMethodCmd
                 for (int i = 0; i <= m_Panel_LocalVar.VarPanelTest_Multi.TotalLog[m_Panel_LocalVar.VarPanelTest_Multi.TotalLog.Count - 1].iNumber; i++)
                 {
                     bool hasFail = false;
-                    System.Collections.Generic.List<CommonExt.MultiPanelTest_VAR.LogFormate> panelLogs = global::System.Linq.Enumerable.ToList(global::System.Linq.Enumerable.Where(m_Panel_LocalVar.VarPanelTest_Multi.TotalLog, x => x.iNumber == i));
+                    List<LogFormate> panelLogs = m_Panel_LocalVar.VarPanelTest_Multi.TotalLog.Where(x => x.iNumber == i).ToList();
                     // Panel numbers with no logs are skipped, so gaps in the numbering do not
                     // count as panels.
                     if (panelLogs.Count == 0)
@@ -211,7 +205,7 @@ namespace FuncMethodCmd
                     // A panel is counted as centre when it has at least one non-border log. It is
                     // counted as border only when every one of its logs is a border log, so each
                     // panel lands in exactly one of the two groups.
-                    bool hasNonBorder = global::System.Linq.Enumerable.ToList(global::System.Linq.Enumerable.Where(panelLogs, x => !x.isBorder)).Count > 0;
+                    bool hasNonBorder = panelLogs.Where(x => !x.isBorder).ToList().Count > 0;
                     if (hasNonBorder)
                     {
                         nonBorderPanelCount++;
@@ -222,7 +216,7 @@ namespace FuncMethodCmd
                     }
                     // The scan stops at the first failing log, because one failure already decides
                     // the panel.
-                    foreach (CommonExt.MultiPanelTest_VAR.LogFormate log in panelLogs)
+                    foreach (LogFormate log in panelLogs)
                     {
                         if (!log.isPass)
                         {
@@ -247,8 +241,8 @@ namespace FuncMethodCmd
                 }
                 // This is a pass rate per panel, not per point. Example: 3 of 4 border panels
                 // passing gives 75.000, and no border panel gives N/A.
-                item.sBorderPassRate = ((borderPanelCount > 0) ? global::System.Math.Round((double)borderPassPanelCount / (double)borderPanelCount * 100.0, 3, global::System.MidpointRounding.ToEven).ToString("#0.000") : "N/A");
-                item.sNonBorderPassRate = ((nonBorderPanelCount > 0) ? global::System.Math.Round((double)nonBorderPassPanelCount / (double)nonBorderPanelCount * 100.0, 3, global::System.MidpointRounding.ToEven).ToString("#0.000") : "N/A");
+                item.sBorderPassRate = ((borderPanelCount > 0) ? Math.Round((double)borderPassPanelCount / borderPanelCount * 100.0, 3, MidpointRounding.ToEven).ToString("#0.000") : "N/A");
+                item.sNonBorderPassRate = ((nonBorderPanelCount > 0) ? Math.Round((double)nonBorderPassPanelCount / nonBorderPanelCount * 100.0, 3, MidpointRounding.ToEven).ToString("#0.000") : "N/A");
             }
             // The statistics item is stored before the report rows are built. Every call appends
             // one more entry, whichever criterion or pattern applies.
@@ -327,7 +321,7 @@ namespace FuncMethodCmd
                 {
                     sItemName = "Non Border StdDev(Max)",
                     sSubItemName = string.Empty,
-                    sValue = ((nonBorderLogs.Count > 0) ? global::System.Linq.Enumerable.Max<CommonExt.MultiPanelTest_VAR.LogFormate>(nonBorderLogs, x => x.stdDevP).ToString() : "N/A"),
+                    sValue = ((nonBorderLogs.Count > 0) ? nonBorderLogs.Max(x => x.stdDevP).ToString() : "N/A"),
                     sSubValue = string.Empty,
                     sUnit = "mm",
                     sNote = string.Empty,
@@ -337,7 +331,7 @@ namespace FuncMethodCmd
                 {
                     sItemName = "Border StdDev(Max)",
                     sSubItemName = string.Empty,
-                    sValue = ((borderLogs.Count > 0) ? global::System.Linq.Enumerable.Max<CommonExt.MultiPanelTest_VAR.LogFormate>(borderLogs, x => x.stdDevP).ToString() : "N/A"),
+                    sValue = ((borderLogs.Count > 0) ? borderLogs.Max(x => x.stdDevP).ToString() : "N/A"),
                     sSubValue = string.Empty,
                     sUnit = "mm",
                     sNote = string.Empty,
@@ -350,7 +344,7 @@ namespace FuncMethodCmd
                     {
                         sItemName = "Non Border StdDev With ABS(Max)",
                         sSubItemName = string.Empty,
-                        sValue = ((nonBorderLogs.Count > 0) ? global::System.Linq.Enumerable.Max<CommonExt.MultiPanelTest_VAR.LogFormate>(nonBorderLogs, x => x.stdDevPWithAbs).ToString() : "N/A"),
+                        sValue = ((nonBorderLogs.Count > 0) ? nonBorderLogs.Max(x => x.stdDevPWithAbs).ToString() : "N/A"),
                         sSubValue = string.Empty,
                         sUnit = "mm",
                         sNote = "LSM取絕對值",
@@ -360,7 +354,7 @@ namespace FuncMethodCmd
                     {
                         sItemName = "Border StdDev With ABS(Max)",
                         sSubItemName = string.Empty,
-                        sValue = ((borderLogs.Count > 0) ? global::System.Linq.Enumerable.Max<CommonExt.MultiPanelTest_VAR.LogFormate>(borderLogs, x => x.stdDevPWithAbs).ToString() : "N/A"),
+                        sValue = ((borderLogs.Count > 0) ? borderLogs.Max(x => x.stdDevPWithAbs).ToString() : "N/A"),
                         sSubValue = string.Empty,
                         sUnit = "mm",
                         sNote = "LSM取絕對值",
@@ -520,7 +514,7 @@ namespace FuncMethodCmd
                     {
                         sItemName = "Non Border Jitter(Max)",
                         sSubItemName = string.Empty,
-                        sValue = ((nonBorderLogs.Count > 0) ? global::System.Linq.Enumerable.Max<CommonExt.MultiPanelTest_VAR.LogFormate>(nonBorderLogs, x => x.JitterMax_mm).ToString() : "N/A"),
+                        sValue = ((nonBorderLogs.Count > 0) ? nonBorderLogs.Max(x => x.JitterMax_mm).ToString() : "N/A"),
                         sSubValue = string.Empty,
                         sUnit = "mm",
                         sNote = string.Empty,
@@ -530,7 +524,7 @@ namespace FuncMethodCmd
                     {
                         sItemName = "Border Jitter(Max)",
                         sSubItemName = string.Empty,
-                        sValue = ((borderLogs.Count > 0) ? global::System.Linq.Enumerable.Max<CommonExt.MultiPanelTest_VAR.LogFormate>(borderLogs, x => x.JitterMax_mm).ToString() : "N/A"),
+                        sValue = ((borderLogs.Count > 0) ? borderLogs.Max(x => x.JitterMax_mm).ToString() : "N/A"),
                         sSubValue = string.Empty,
                         sUnit = "mm",
                         sNote = string.Empty,
@@ -540,7 +534,7 @@ namespace FuncMethodCmd
                     {
                         sItemName = "Non Border Precision(Max)",
                         sSubItemName = string.Empty,
-                        sValue = ((nonBorderLogs.Count > 0) ? global::System.Linq.Enumerable.Max<CommonExt.MultiPanelTest_VAR.LogFormate>(nonBorderLogs, x => x.PrecisionMax_mm).ToString() : "N/A"),
+                        sValue = ((nonBorderLogs.Count > 0) ? nonBorderLogs.Max(x => x.PrecisionMax_mm).ToString() : "N/A"),
                         sSubValue = string.Empty,
                         sUnit = "mm",
                         sNote = string.Empty,
@@ -550,7 +544,7 @@ namespace FuncMethodCmd
                     {
                         sItemName = "Border Precision(Max)",
                         sSubItemName = string.Empty,
-                        sValue = ((borderLogs.Count > 0) ? global::System.Linq.Enumerable.Max<CommonExt.MultiPanelTest_VAR.LogFormate>(borderLogs, x => x.PrecisionMax_mm).ToString() : "N/A"),
+                        sValue = ((borderLogs.Count > 0) ? borderLogs.Max(x => x.PrecisionMax_mm).ToString() : "N/A"),
                         sSubValue = string.Empty,
                         sUnit = "mm",
                         sNote = string.Empty,
@@ -563,7 +557,7 @@ namespace FuncMethodCmd
                 {
                     sItemName = "Non Border StdDev(Max)",
                     sSubItemName = string.Empty,
-                    sValue = ((nonBorderLogs.Count > 0) ? global::System.Linq.Enumerable.Max<CommonExt.MultiPanelTest_VAR.LogFormate>(nonBorderLogs, x => x.stdDevP).ToString() : "N/A"),
+                    sValue = ((nonBorderLogs.Count > 0) ? nonBorderLogs.Max(x => x.stdDevP).ToString() : "N/A"),
                     sSubValue = string.Empty,
                     sUnit = "mm",
                     sNote = string.Empty,
@@ -573,7 +567,7 @@ namespace FuncMethodCmd
                 {
                     sItemName = "Border StdDev(Max)",
                     sSubItemName = string.Empty,
-                    sValue = ((borderLogs.Count > 0) ? global::System.Linq.Enumerable.Max<CommonExt.MultiPanelTest_VAR.LogFormate>(borderLogs, x => x.stdDevP).ToString() : "N/A"),
+                    sValue = ((borderLogs.Count > 0) ? borderLogs.Max(x => x.stdDevP).ToString() : "N/A"),
                     sSubValue = string.Empty,
                     sUnit = "mm",
                     sNote = string.Empty,
@@ -587,7 +581,7 @@ namespace FuncMethodCmd
                     {
                         sItemName = "Non Border StdDev With ABS(Max)",
                         sSubItemName = string.Empty,
-                        sValue = ((nonBorderLogs.Count > 0) ? global::System.Linq.Enumerable.Max<CommonExt.MultiPanelTest_VAR.LogFormate>(nonBorderLogs, x => x.stdDevPWithAbs).ToString() : "N/A"),
+                        sValue = ((nonBorderLogs.Count > 0) ? nonBorderLogs.Max(x => x.stdDevPWithAbs).ToString() : "N/A"),
                         sSubValue = string.Empty,
                         sUnit = "mm",
                         sNote = "Tolerance取絕對值",
@@ -597,7 +591,7 @@ namespace FuncMethodCmd
                     {
                         sItemName = "Border StdDev With ABS(Max)",
                         sSubItemName = string.Empty,
-                        sValue = ((borderLogs.Count > 0) ? global::System.Linq.Enumerable.Max<CommonExt.MultiPanelTest_VAR.LogFormate>(borderLogs, x => x.stdDevPWithAbs).ToString() : "N/A"),
+                        sValue = ((borderLogs.Count > 0) ? borderLogs.Max(x => x.stdDevPWithAbs).ToString() : "N/A"),
                         sSubValue = string.Empty,
                         sUnit = "mm",
                         sNote = "Tolerance取絕對值",
@@ -665,7 +659,7 @@ namespace FuncMethodCmd
                     {
                         sItemName = "InComplete / total",
                         sSubItemName = string.Empty,
-                        sValue = global::System.Math.Round(Briveria_Incomplete_Trace_Count / (Briveria_Complete_Trace_Count + Briveria_Incomplete_Trace_Count), 3, global::System.MidpointRounding.ToEven).ToString(),
+                        sValue = Math.Round(Briveria_Incomplete_Trace_Count / (Briveria_Complete_Trace_Count + Briveria_Incomplete_Trace_Count), 3, MidpointRounding.ToEven).ToString(),
                         sSubValue = string.Empty,
                         sUnit = "",
                         sNote = string.Empty,
@@ -677,7 +671,7 @@ namespace FuncMethodCmd
                     {
                         sItemName = "Report Rate",
                         sSubItemName = string.Empty,
-                        sValue = global::System.Math.Round(Briveria_Report_Rate, 3, global::System.MidpointRounding.ToEven).ToString(),
+                        sValue = Math.Round(Briveria_Report_Rate, 3, MidpointRounding.ToEven).ToString(),
                         sSubValue = string.Empty,
                         sUnit = "",
                         sNote = string.Empty,
