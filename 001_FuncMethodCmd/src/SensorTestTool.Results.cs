@@ -40,7 +40,7 @@ namespace FuncMethodCmd
 
             MultiSenTest_VAR.TestStatus testResult = ArrTestResult[TestItemNameDefine.IC_Open];
             // Rebuilds the report as a single page, discarding any pages left from a previous run.
-            testResult.IsReportNull = Enumerable.Repeat(true, 1).ToList<bool>();
+            testResult.IsReportNull = Enumerable.Repeat(true, 1).ToList();
             testResult.ReportPageName = new List<string> { "Normal" }.ToArray();
 
             testResult.IsReportNull[0] = false;
@@ -71,8 +71,8 @@ namespace FuncMethodCmd
 
             // Fixed 90000-entry copies. Marshal.Copy reads this many elements from the native
             // pointers whatever X and Y are, so X*Y+key must stay within that size.
-            Int32[] frame_raw = new Int32[90000];
-            byte[] node_failed = new byte[90000];
+            Int32[] frame_raw = new Int32[CommonFlow.SensorTest.BUFFER_LEN];
+            byte[] node_failed = new byte[CommonFlow.SensorTest.BUFFER_LEN];
 
             Marshal.Copy(result.frame_raw, frame_raw, 0, frame_raw.Length);
             Marshal.Copy(result.node_failed, node_failed, 0, node_failed.Length);
@@ -149,7 +149,7 @@ namespace FuncMethodCmd
                 testResult.DT_ReportArr[idx] = new DataTable();
             }
 
-            testResult.IsReportNull = Enumerable.Repeat(false, testResult.iResultCnts).ToList<bool>();
+            testResult.IsReportNull = Enumerable.Repeat(false, testResult.iResultCnts).ToList();
 
 
             //Rx
@@ -199,11 +199,11 @@ namespace FuncMethodCmd
             }
 
             //显示结果
-            Int32[] rx_delta = new Int32[90000];
-            byte[] rx_delta_node_failed = new byte[90000];
+            Int32[] rx_delta = new Int32[CommonFlow.SensorTest.BUFFER_LEN];
+            byte[] rx_delta_node_failed = new byte[CommonFlow.SensorTest.BUFFER_LEN];
 
-            Int32[] tx_avg_delta = new Int32[300];
-            byte[] tx_avg_delta_node_failed = new byte[300];
+            Int32[] tx_avg_delta = new Int32[CommonFlow.SensorTest.KEY_LEN];
+            byte[] tx_avg_delta_node_failed = new byte[CommonFlow.SensorTest.KEY_LEN];
 
             Marshal.Copy(result.rx_delta, rx_delta, 0, rx_delta.Length);
             Marshal.Copy(result.rx_delta_node_failed, rx_delta_node_failed, 0, rx_delta_node_failed.Length);
@@ -274,7 +274,7 @@ namespace FuncMethodCmd
                 testResult.DT_ReportArr[idx] = new DataTable();
             }
 
-            testResult.IsReportNull = Enumerable.Repeat(false, testResult.iResultCnts).ToList<bool>();
+            testResult.IsReportNull = Enumerable.Repeat(false, testResult.iResultCnts).ToList();
             // Recreates every table a second time and sizes each page by item. The tables built in
             // the loop above are replaced.
             for (int idx = 0; idx < testResult.iResultCnts; idx++)
@@ -335,22 +335,22 @@ namespace FuncMethodCmd
 
             #region 显示结果
 
-            Int32[] frame_raw = new Int32[90000];
-            Int32[] win1 = new Int32[90000];
-            Int32[] win2 = new Int32[90000];
-            double[] tx_diff = new double[90000];
-            double[] rx_diff = new double[90000];
+            Int32[] frame_raw = new Int32[CommonFlow.SensorTest.BUFFER_LEN];
+            Int32[] win1 = new Int32[CommonFlow.SensorTest.BUFFER_LEN];
+            Int32[] win2 = new Int32[CommonFlow.SensorTest.BUFFER_LEN];
+            double[] tx_diff = new double[CommonFlow.SensorTest.BUFFER_LEN];
+            double[] rx_diff = new double[CommonFlow.SensorTest.BUFFER_LEN];
 
-            byte[] max_node_failed = new byte[90000];
-            byte[] min_node_failed = new byte[90000];
+            byte[] max_node_failed = new byte[CommonFlow.SensorTest.BUFFER_LEN];
+            byte[] min_node_failed = new byte[CommonFlow.SensorTest.BUFFER_LEN];
 
-            byte[] key_max_node_failed = new byte[300];
-            byte[] key_min_node_failed = new byte[300];
+            byte[] key_max_node_failed = new byte[CommonFlow.SensorTest.KEY_LEN];
+            byte[] key_min_node_failed = new byte[CommonFlow.SensorTest.KEY_LEN];
 
-            byte[] win1_node_failed = new byte[90000];
-            byte[] win2_node_failed = new byte[90000];
-            byte[] tx_diff_node_failed = new byte[90000];
-            byte[] rx_diff_node_failed = new byte[90000];
+            byte[] win1_node_failed = new byte[CommonFlow.SensorTest.BUFFER_LEN];
+            byte[] win2_node_failed = new byte[CommonFlow.SensorTest.BUFFER_LEN];
+            byte[] tx_diff_node_failed = new byte[CommonFlow.SensorTest.BUFFER_LEN];
+            byte[] rx_diff_node_failed = new byte[CommonFlow.SensorTest.BUFFER_LEN];
 
             Marshal.Copy(result.frame_raw, frame_raw, 0, frame_raw.Length);
             Marshal.Copy(result.win1, win1, 0, win1.Length);
@@ -489,7 +489,7 @@ namespace FuncMethodCmd
 
             testResult.RowHeaderName = new string[1][];
             testResult.DT_ReportArr = new DataTable[1];
-            testResult.IsReportNull = Enumerable.Repeat(false, 1).ToList<bool>();
+            testResult.IsReportNull = Enumerable.Repeat(false, 1).ToList();
             testResult.DT_ReportArr[0] = new DataTable();
 
             for (int x = 0; x < X; x++)
@@ -510,8 +510,8 @@ namespace FuncMethodCmd
 
             #region 显示结果
 
-            Int32[] frame_raw = new Int32[90000];
-            byte[] node_failed = new byte[90000];
+            Int32[] frame_raw = new Int32[CommonFlow.SensorTest.BUFFER_LEN];
+            byte[] node_failed = new byte[CommonFlow.SensorTest.BUFFER_LEN];
 
             Marshal.Copy(result.frame_raw, frame_raw, 0, frame_raw.Length);
             Marshal.Copy(result.node_failed, node_failed, 0, node_failed.Length);
@@ -543,7 +543,7 @@ namespace FuncMethodCmd
             var item = EnumTool.EnumToList<MPResult_PowerTest>();
             // Reuses the existing RowHeaderName array instead of allocating one, so it must
             // already have at least one entry from earlier setup.
-            testResult.RowHeaderName[0] = new string[item.Count<MPResult_PowerTest>()];
+            testResult.RowHeaderName[0] = new string[item.Count()];
 
 
             testResult.DT_ReportArr = new DataTable[1];
@@ -552,9 +552,9 @@ namespace FuncMethodCmd
             String ColumnName = "Test Result";
             testResult.DT_ReportArr[0].Columns.Add(ColumnName, typeof(string));
 
-            for (int i = 0; i < item.Count<MPResult_PowerTest>(); i++)
+            for (int i = 0; i < item.Count(); i++)
             {
-                MPResult_PowerTest mp_item = item.ToArray<MPResult_PowerTest>()[i];
+                MPResult_PowerTest mp_item = item.ToArray()[i];
                 DataRow ROW_INI = testResult.DT_ReportArr[0].NewRow();
 
                 ROW_INI[ColumnName] = "0";
@@ -607,10 +607,10 @@ namespace FuncMethodCmd
             testResult.RowHeaderName = new string[1][];
             testResult.DT_ReportArr = new DataTable[1];
             testResult.DT_ReportArr[0] = new DataTable();
-            testResult.IsReportNull = Enumerable.Repeat(false, 1).ToList<bool>();
+            testResult.IsReportNull = Enumerable.Repeat(false, 1).ToList();
 
             // Device slot 1 is written directly, whatever device is selected.
-            LocalVariable.VarUpgrade_Multi.DevInfo[1].FW_Ver = result.fw_ver.ToArray<byte>();
+            LocalVariable.VarUpgrade_Multi.DevInfo[1].FW_Ver = result.fw_ver.ToArray();
 
             // Keeps only the first block_num CRC entries; the rest of the fixed buffer is ignored.
             LocalVariable.VarUpgrade_Multi.DevInfo[1].M_VerifyCodes = result.crc.Take((int)result.block_num).ToList();

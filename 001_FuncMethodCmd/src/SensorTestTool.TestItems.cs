@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-using GBV = CommonExt.StaticVar;
 using ThirdPartyTools;
 using CommonExt;
 using System.IO;
@@ -446,7 +445,7 @@ namespace FuncMethodCmd
             VarTestStatus.DT_ReportArr = new DataTable[1];
             VarTestStatus.DT_ReportArr[0] = new DataTable();
 
-            VarTestStatus.IsReportNull = Enumerable.ToList<bool>(Enumerable.Repeat<bool>(false, 1));
+            VarTestStatus.IsReportNull = Enumerable.Repeat(false, 1).ToList();
 
             LocalVariable.VarUpgrade_Multi.DevInfo[1].FW_Ver = result.fw_ver.ToArray();
             // Only the first block_num CRC entries are valid, so the rest of the fixed buffer is
@@ -489,25 +488,25 @@ namespace FuncMethodCmd
                 VarTestStatus.RowHeaderName[0][i] = VerifyItem.ToString();
 
                 bool bResult = false;
-                string bReportString = null;
+                string strReport = null;
 
                 switch (VerifyItem)
                 {
                     case Testitem_IC_Verify.Customer:
                         bResult = result.ic_type_matched;
-                        bReportString = new string(result.ic_name);
+                        strReport = new string(result.ic_name);
                         break;
                     case Testitem_IC_Verify.Interface:
                         bResult = result.interface_matched;
-                        bReportString = new string(result.ic_interface);
+                        strReport = new string(result.ic_interface);
                         break;
                     case Testitem_IC_Verify.PID:
                         bResult = result.pid_matched;
-                        bReportString = new string(result.ic_pid);
+                        strReport = new string(result.ic_pid);
                         break;
                     case Testitem_IC_Verify.Channel:
                         bResult = result.channel_matched;
-                        bReportString = string.Format("X: {0}, Y: {1}", result.ic_x_ch, result.ic_y_ch);
+                        strReport = string.Format("X: {0}, Y: {1}", result.ic_x_ch, result.ic_y_ch);
                         break;
                 }
 
@@ -516,11 +515,11 @@ namespace FuncMethodCmd
                     VarTestStatus.iFailCnts += 1;
                     // A mismatched item is shown with a "*" prefix in front of the value the chip
                     // reported.
-                    VarTestStatus.DT_ReportArr[0].Rows[i][0] = string.Format("*{0}", bReportString);
+                    VarTestStatus.DT_ReportArr[0].Rows[i][0] = string.Format("*{0}", strReport);
                 }
                 else
                 {
-                    VarTestStatus.DT_ReportArr[0].Rows[i][0] = bReportString;
+                    VarTestStatus.DT_ReportArr[0].Rows[i][0] = strReport;
                 }
 
                 VarTestStatus.IsReportNull[0] = false;
