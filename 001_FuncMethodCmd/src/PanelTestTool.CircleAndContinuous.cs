@@ -110,8 +110,7 @@ namespace FuncMethodCmd
                     double DistAvg = Dists.Average();
                     foreach (double r in Dists)
                     {
-                        var a = r;
-                        ToleranceLog.Add(a - DistAvg);
+                        ToleranceLog.Add(r - DistAvg);
                     }
                     // This is overwritten for each figure, so it ends up holding the last figure's
                     // value. Each log entry keeps its own figure's copy.

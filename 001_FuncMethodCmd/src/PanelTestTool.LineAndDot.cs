@@ -34,7 +34,7 @@ namespace FuncMethodCmd
             // be ordered by pattern number; a final number of 0 still gives one pass. An empty
             // PointLog throws here.
             int PatternNumber = PointLog[PointLog.Count - 1].number == 0 ? 1 : PointLog[PointLog.Count - 1].number;
-            MultiPanelTest_VAR.LogFormate AAA = new MultiPanelTest_VAR.LogFormate();
+            MultiPanelTest_VAR.LogFormate LogItem = new MultiPanelTest_VAR.LogFormate();
             int index_Total = 0;
 
             // Step limits for the optional report are 5% of the panel width and 2% of the height,
@@ -66,44 +66,44 @@ namespace FuncMethodCmd
                         PointD PhysicaPoint = PixeltoMillimeter(PixelPoint);
                         Line.Add(PhysicaPoint);
 
-                        AAA = new MultiPanelTest_VAR.LogFormate();
-                        AAA.X_Raw = Dot[j].pointX_Raw;
-                        AAA.Y_Raw = Dot[j].pointY_Raw;
-                        AAA.X = Dot[j].pointX;
-                        AAA.Y = Dot[j].pointY;
-                        AAA.X_mm = PhysicaPoint.X;
-                        AAA.Y_mm = PhysicaPoint.Y;
+                        LogItem = new MultiPanelTest_VAR.LogFormate();
+                        LogItem.X_Raw = Dot[j].pointX_Raw;
+                        LogItem.Y_Raw = Dot[j].pointY_Raw;
+                        LogItem.X = Dot[j].pointX;
+                        LogItem.Y = Dot[j].pointY;
+                        LogItem.X_mm = PhysicaPoint.X;
+                        LogItem.Y_mm = PhysicaPoint.Y;
                         // A value of 255 for tilt or azimuth, and -1 for pressure, is logged as 0.
-                        AAA.Tilt = Dot[j].Tilt == 255 ? 0 : Dot[j].Tilt;
-                        AAA.Azimuth = Dot[j].Azimuth == 255 ? 0 : Dot[j].Azimuth;
-                        AAA.Pressure = Dot[j].Pressure == -1 ? 0 : Dot[j].Pressure;
-                        AAA.iNumber = i;
-                        AAA.PatternStyle = PatternData.PatternFormat.PatternStyle;
-                        AAA.StartX = StartCoordinate.X;
-                        AAA.StartY = StartCoordinate.Y;
-                        AAA.EndX = EndCoordinate.X;
-                        AAA.EndY = EndCoordinate.Y;
-                        AAA.StartX_mm = PhysicaStartCoordinate.X;
-                        AAA.StartY_mm = PhysicaStartCoordinate.Y;
-                        AAA.EndX_mm = PhysicaEndCoordinate.X;
-                        AAA.EndY_mm = PhysicaEndCoordinate.Y;
-                        AAA.isRelease = Dot[j].isRelease;
-                        AAA.RawData = Dot[j].penRawData;
-                        AAA.FrequencyRecord = Dot[j].FrequencyRecord;
-                        AAA.Time = Dot[j].time.ToString();
-                        AAA.isCheckSumError = Dot[j].isCheckSumError;
-                        AAA.checkSum = Dot[j].checkSum;
+                        LogItem.Tilt = Dot[j].Tilt == 255 ? 0 : Dot[j].Tilt;
+                        LogItem.Azimuth = Dot[j].Azimuth == 255 ? 0 : Dot[j].Azimuth;
+                        LogItem.Pressure = Dot[j].Pressure == -1 ? 0 : Dot[j].Pressure;
+                        LogItem.iNumber = i;
+                        LogItem.PatternStyle = PatternData.PatternFormat.PatternStyle;
+                        LogItem.StartX = StartCoordinate.X;
+                        LogItem.StartY = StartCoordinate.Y;
+                        LogItem.EndX = EndCoordinate.X;
+                        LogItem.EndY = EndCoordinate.Y;
+                        LogItem.StartX_mm = PhysicaStartCoordinate.X;
+                        LogItem.StartY_mm = PhysicaStartCoordinate.Y;
+                        LogItem.EndX_mm = PhysicaEndCoordinate.X;
+                        LogItem.EndY_mm = PhysicaEndCoordinate.Y;
+                        LogItem.isRelease = Dot[j].isRelease;
+                        LogItem.RawData = Dot[j].penRawData;
+                        LogItem.FrequencyRecord = Dot[j].FrequencyRecord;
+                        LogItem.Time = Dot[j].time.ToString();
+                        LogItem.isCheckSumError = Dot[j].isCheckSumError;
+                        LogItem.checkSum = Dot[j].checkSum;
 
                         // Delta_T is the gap to the next point, not to the previous one, so
                         // the last point of a pattern gets 0. Example: times 10.0, 18.5 and
                         // 27.0 give Delta_T values of 8.5, 8.5 and 0.
-                        AAA.Delta_T = j == Dot.Length - 1 ? 0 : Math.Abs(Math.Round(Dot[j + 1].time - Dot[j].time, 3, MidpointRounding.ToEven));
+                        LogItem.Delta_T = j == Dot.Length - 1 ? 0 : Math.Abs(Math.Round(Dot[j + 1].time - Dot[j].time, 3, MidpointRounding.ToEven));
 
                         // The first point of a pattern is always logged as a touch-down (Status 1).
                         if (j == 0)
                         {
 
-                            AAA.Status = 1;
+                            LogItem.Status = 1;
                         }
                         else
                         {
@@ -113,34 +113,34 @@ namespace FuncMethodCmd
                             if (Dot[j].penRawData[1] == 0x00 || Dot[j].penRawData[1] == 0x10)
                             {
                                 isUp = true;
-                                AAA.Status = 0;
+                                LogItem.Status = 0;
                             }
                             else if (isUp)
                             {
-                                AAA.Status = 1;
+                                LogItem.Status = 1;
                                 isUp = false;
                             }
                             else
                             {
-                                AAA.Status = 2;
+                                LogItem.Status = 2;
                             }
                         }
 
                         // A point is flagged as border when it lies within the border band on any
                         // edge, in X or in Y.
-                        if (AAA.X_mm < m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dBorderWidth || AAA.X_mm > m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dWidth - m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dBorderWidth)
+                        if (LogItem.X_mm < m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dBorderWidth || LogItem.X_mm > m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dWidth - m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dBorderWidth)
                         {
-                            AAA.isBorder = true;
+                            LogItem.isBorder = true;
                         }
 
-                        if (AAA.Y_mm < m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dBorderHeight || AAA.Y_mm > m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dHeight - m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dBorderHeight)
+                        if (LogItem.Y_mm < m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dBorderHeight || LogItem.Y_mm > m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dHeight - m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dBorderHeight)
                         {
-                            AAA.isBorder = true;
+                            LogItem.isBorder = true;
                         }
 
 
 
-                        m_Panel_LocalVar.VarPanelTest_Multi.TotalLog.Add(AAA);
+                        m_Panel_LocalVar.VarPanelTest_Multi.TotalLog.Add(LogItem);
                     }
 
                     if (PatternData.PatternFormat.PatternStyle != CommonExt.Pattern_Style.SMC_10W)

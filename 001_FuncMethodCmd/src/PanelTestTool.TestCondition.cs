@@ -19,8 +19,8 @@ namespace FuncMethodCmd
         {
             // Both axes need at least two grid lines (iMax >= 1). Otherwise the step and scale
             // divisors below are zero.
-            int m_iGridXMax = patternData.iMax_X[0] + 1;
-            int m_iGridYMax = patternData.iMax_Y[0] + 1;
+            int iGridXMax = patternData.iMax_X[0] + 1;
+            int iGridYMax = patternData.iMax_Y[0] + 1;
             int iSpace = 0;
             int j = 0;
 
@@ -33,24 +33,24 @@ namespace FuncMethodCmd
                 Pen p = new Pen(Color.Blue, 2);
                 p.DashStyle = DashStyle.Custom;
                 p.DashPattern = new float[] { 1, 1 };
-                for (int i = 0; i < Convert.ToInt32(m_iGridXMax); i++)
+                for (int i = 0; i < iGridXMax; i++)
                 {
                     g.DrawLine(p, pStart, pEnd);
                     // The step is (Width - 1) / (lines - 1), so the last line lands on pixel Width
                     // - 1 and stays inside the bitmap. E.g. width 801 with 5 lines gives x = 0,
                     // 200, 400, 600, 800.
-                    pStart.X += ((float)szDrawPanelSize.Width - 1) / (Convert.ToInt32(m_iGridXMax) - 1);
-                    pEnd.X += ((float)szDrawPanelSize.Width - 1) / ((float)Convert.ToUInt32(m_iGridXMax) - 1);
+                    pStart.X += ((float)szDrawPanelSize.Width - 1) / (iGridXMax - 1);
+                    pEnd.X += ((float)szDrawPanelSize.Width - 1) / (iGridXMax - 1);
                 }
 
                 pStart = new PointF(iSpace, j);
                 pEnd = new PointF(iSpace + szDrawPanelSize.Width, j);
-                for (int i = 0; i < Convert.ToInt32(m_iGridYMax); i++)
+                for (int i = 0; i < iGridYMax; i++)
                 {
                     g.DrawLine(p, pStart, pEnd);
                     // Same spacing rule vertically: the last row line lands on pixel Height - 1.
-                    pStart.Y += ((float)szDrawPanelSize.Height - 1) / (Convert.ToInt32(m_iGridYMax) - 1);
-                    pEnd.Y += ((float)szDrawPanelSize.Height - 1) / (Convert.ToInt32(m_iGridYMax) - 1);
+                    pStart.Y += ((float)szDrawPanelSize.Height - 1) / (iGridYMax - 1);
+                    pEnd.Y += ((float)szDrawPanelSize.Height - 1) / (iGridYMax - 1);
                 }
                 // Only SinglePoint draws filled dots. Every other style, SinglePoint_zigZag
                 // included, goes through the line and circle drawing.
@@ -64,8 +64,8 @@ namespace FuncMethodCmd
                         {
                             // Grid indices scale by Width rather than Width - 1, so the last index
                             // maps to x = Width, one pixel past the last grid line.
-                            pStart = new PointF(((float)patternData.StartX[i] / (m_iGridXMax - 1)) * szDrawPanelSize.Width, ((float)patternData.StartY[i] / (m_iGridYMax - 1)) * szDrawPanelSize.Height);
-                            pEnd = new PointF(((float)patternData.EndX[i] / (m_iGridXMax - 1)) * szDrawPanelSize.Width, ((float)patternData.EndY[i] / (m_iGridYMax - 1)) * szDrawPanelSize.Height);
+                            pStart = new PointF(((float)patternData.StartX[i] / (iGridXMax - 1)) * szDrawPanelSize.Width, ((float)patternData.StartY[i] / (iGridYMax - 1)) * szDrawPanelSize.Height);
+                            pEnd = new PointF(((float)patternData.EndX[i] / (iGridXMax - 1)) * szDrawPanelSize.Width, ((float)patternData.EndY[i] / (iGridYMax - 1)) * szDrawPanelSize.Height);
 
                             // height is used only to centre the circle vertically. The diameter is
                             // always the horizontal distance between start and end.
@@ -81,8 +81,8 @@ namespace FuncMethodCmd
                         }
                         else
                         {
-                            pStart = new PointF(((float)patternData.StartX[i] / (m_iGridXMax - 1)) * szDrawPanelSize.Width, ((float)patternData.StartY[i] / (m_iGridYMax - 1)) * szDrawPanelSize.Height);
-                            pEnd = new PointF(((float)patternData.EndX[i] / (m_iGridXMax - 1)) * szDrawPanelSize.Width, ((float)patternData.EndY[i] / (m_iGridYMax - 1)) * szDrawPanelSize.Height);
+                            pStart = new PointF(((float)patternData.StartX[i] / (iGridXMax - 1)) * szDrawPanelSize.Width, ((float)patternData.StartY[i] / (iGridYMax - 1)) * szDrawPanelSize.Height);
+                            pEnd = new PointF(((float)patternData.EndX[i] / (iGridXMax - 1)) * szDrawPanelSize.Width, ((float)patternData.EndY[i] / (iGridYMax - 1)) * szDrawPanelSize.Height);
                             g.DrawLine(p, pStart, pEnd);
 
                             //加大點編號
@@ -118,7 +118,7 @@ namespace FuncMethodCmd
                     {
                         // A dot uses only the start point. The end coordinates are not read in
                         // this branch.
-                        pStart = new PointF(((float)patternData.StartX[i] / (m_iGridXMax - 1)) * szDrawPanelSize.Width, ((float)patternData.StartY[i] / (m_iGridYMax - 1)) * szDrawPanelSize.Height);
+                        pStart = new PointF(((float)patternData.StartX[i] / (iGridXMax - 1)) * szDrawPanelSize.Width, ((float)patternData.StartY[i] / (iGridYMax - 1)) * szDrawPanelSize.Height);
                         float width = 30;
                         float height = 30;
                         g.FillEllipse(Brushes.Red, pStart.X - width / 2, pStart.Y - height / 2, width, height);
@@ -172,13 +172,13 @@ namespace FuncMethodCmd
             m_Panel_LocalVar.PanelTestTool_Var.dAA_Width = ((dICResX - 1) / dPanelWidth) * ((dPanelWidth - (2 * (double)deBorderWidth)));
             m_Panel_LocalVar.PanelTestTool_Var.dAA_Height = ((dICResY - 1) / dPanelHeight) * ((dPanelHeight - (2 * (double)deBorderHeight)));
 
-            int m_iGridXMax = patternData.iMax_X[0] + 1;
-            int m_iGridYMax = patternData.iMax_Y[0] + 1;
+            int iGridXMax = patternData.iMax_X[0] + 1;
+            int iGridYMax = patternData.iMax_Y[0] + 1;
             
             // dAA_X is the controller distance between neighbouring grid lines inside the active
             // area. It needs iMax_X[0] >= 1, or the divisor is zero.
-            m_Panel_LocalVar.PanelTestTool_Var.dAA_X = m_Panel_LocalVar.PanelTestTool_Var.dAA_Width / (m_iGridXMax - 1);
-            m_Panel_LocalVar.PanelTestTool_Var.dAA_Y = m_Panel_LocalVar.PanelTestTool_Var.dAA_Height / (m_iGridYMax - 1);
+            m_Panel_LocalVar.PanelTestTool_Var.dAA_X = m_Panel_LocalVar.PanelTestTool_Var.dAA_Width / (iGridXMax - 1);
+            m_Panel_LocalVar.PanelTestTool_Var.dAA_Y = m_Panel_LocalVar.PanelTestTool_Var.dAA_Height / (iGridYMax - 1);
 
             for (int i = 0; i < patternData.iNumber.Count; i++)
             {
@@ -186,10 +186,10 @@ namespace FuncMethodCmd
 
                 // The plain linear mapping: index 0 goes to 0 and the last index goes to
                 // resolution − 1. Every later branch starts from these four values.
-                double x1 = (patternData.StartX[i] / (m_iGridXMax - 1)) * (dICResX - 1);
-                double y1 = (patternData.StartY[i] / (m_iGridYMax - 1)) * (dICResY - 1);
-                double x2 = (patternData.EndX[i] / (m_iGridXMax - 1)) * (dICResX - 1);
-                double y2 = (patternData.EndY[i] / (m_iGridYMax - 1)) * (dICResY - 1);
+                double x1 = (patternData.StartX[i] / (iGridXMax - 1)) * (dICResX - 1);
+                double y1 = (patternData.StartY[i] / (iGridYMax - 1)) * (dICResY - 1);
+                double x2 = (patternData.EndX[i] / (iGridXMax - 1)) * (dICResX - 1);
+                double y2 = (patternData.EndY[i] / (iGridYMax - 1)) * (dICResY - 1);
 
                 // Only the Balance machine uses the shifts below. All other machines use the
                 // bIsNewLanvoRiaIndentation rules further down.
@@ -208,7 +208,7 @@ namespace FuncMethodCmd
                             {
                                 // Reached when x1 lies in the left or right border band. The right
                                 // band is measured from dICResX, not dICResX − 1.
-                                if ((patternData.StartY[i] == 0) || (patternData.StartY[i] == (m_iGridYMax - 1)))
+                                if ((patternData.StartY[i] == 0) || (patternData.StartY[i] == (iGridYMax - 1)))
                                 {
                                     //面板上最上方的那個點，判斷為橫線
                                     patternData.isBorder = true;    //手動將第一個點與最後一個點的點設為邊界，就不會被放大了
@@ -289,7 +289,7 @@ namespace FuncMethodCmd
                             {
                                 // This mirrors the X band check above for the top and bottom band,
                                 // with the X and Y roles swapped.
-                                if ((patternData.StartX[i] == 0) || (patternData.StartX[i] == (m_iGridXMax - 1)))
+                                if ((patternData.StartX[i] == 0) || (patternData.StartX[i] == (iGridXMax - 1)))
                                 {
                                     //面板上最左方的那個點，判斷為直線
                                     patternData.isBorder = true;    //手動將第一個點與最後一個點的點設為邊界，就不會被放大了
@@ -365,17 +365,17 @@ namespace FuncMethodCmd
                         else if (patternData.PatternStyle == Pattern_Style.SinglePoint_zigZag)
                         {
                             // 因為 DOT PATTERN AA 放大 1格，座標改成 (2n-1) / 2(n-2)
-                            x1 = (2 * patternData.StartX[i] - 1) / (2 * (m_iGridXMax - 2)) * (dICResX - 1);
-                            y1 = (2 * patternData.StartY[i] - 1) / (2 * (m_iGridYMax - 2)) * (dICResY - 1);
-                            x2 = (2 * patternData.EndX[i] - 1) / (2 * (m_iGridXMax - 2)) * (dICResX - 1);
-                            y2 = (2 * patternData.EndY[i] - 1) / (2 * (m_iGridYMax - 2)) * (dICResY - 1);
+                            x1 = (2 * patternData.StartX[i] - 1) / (2 * (iGridXMax - 2)) * (dICResX - 1);
+                            y1 = (2 * patternData.StartY[i] - 1) / (2 * (iGridYMax - 2)) * (dICResY - 1);
+                            x2 = (2 * patternData.EndX[i] - 1) / (2 * (iGridXMax - 2)) * (dICResX - 1);
+                            y2 = (2 * patternData.EndY[i] - 1) / (2 * (iGridYMax - 2)) * (dICResY - 1);
                         }
                         else
                         {
                             #region 單點座標轉換
                             // isBorder is set here but never cleared on the Balance path, so once
                             // any edge point sets it, it stays true for the rest of the loop.
-                            if (patternData.StartX[i] == 0 || patternData.StartX[i] == (m_iGridXMax - 1) || patternData.StartY[i] == 0 || patternData.StartY[i] == (m_iGridYMax - 1))     // 當最邊緣格子會放大
+                            if (patternData.StartX[i] == 0 || patternData.StartX[i] == (iGridXMax - 1) || patternData.StartY[i] == 0 || patternData.StartY[i] == (iGridYMax - 1))     // 當最邊緣格子會放大
                             {
                                 patternData.isBorder = true;    //手動將第一個點與最後一個點的點設為邊界，就不會被放大了
                             }
@@ -389,21 +389,21 @@ namespace FuncMethodCmd
                                 x2 = x2 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX / 2;
                                 y2 = y2 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY / 2;
                             }
-                            else if (patternData.StartX[i] == 0 && patternData.StartY[i] == (m_iGridYMax - 1))   //左下角
+                            else if (patternData.StartX[i] == 0 && patternData.StartY[i] == (iGridYMax - 1))   //左下角
                             {
                                 x1 = x1 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX / 2;
                                 y1 = y1 - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY / 2;
                                 x2 = x2 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX / 2;
                                 y2 = y2 - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY / 2;
                             }
-                            else if (patternData.StartX[i] == (m_iGridXMax - 1) && patternData.StartY[i] == 0)   //右上角
+                            else if (patternData.StartX[i] == (iGridXMax - 1) && patternData.StartY[i] == 0)   //右上角
                             {
                                 x1 = x1 - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX / 2;
                                 y1 = y1 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY / 2;
                                 x2 = x2 - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX / 2;
                                 y2 = y2 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY / 2;
                             }
-                            else if (patternData.StartX[i] == (m_iGridXMax - 1) && patternData.StartY[i] == (m_iGridYMax - 1))   //右下角
+                            else if (patternData.StartX[i] == (iGridXMax - 1) && patternData.StartY[i] == (iGridYMax - 1))   //右下角
                             {
                                 x1 = x1 - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX / 2;
                                 y1 = y1 - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY / 2;
@@ -421,7 +421,7 @@ namespace FuncMethodCmd
                                     x1 = x1 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX / 2;
                                     x2 = x2 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX / 2;
                                 }
-                                if (patternData.StartX[i] == (m_iGridXMax - 1))
+                                if (patternData.StartX[i] == (iGridXMax - 1))
                                 {
                                     x1 = x1 - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX / 2;
                                     x2 = x2 - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX / 2;
@@ -431,7 +431,7 @@ namespace FuncMethodCmd
                                     y1 = y1 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY / 2;
                                     y2 = y2 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY / 2;
                                 }
-                                if (patternData.StartY[i] == (m_iGridYMax - 1))
+                                if (patternData.StartY[i] == (iGridYMax - 1))
                                 {
                                     y1 = y1 - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY / 2;
                                     y2 = y2 - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY / 2;
@@ -443,12 +443,12 @@ namespace FuncMethodCmd
                             // The test uses StartY, but y2 is placed from EndY. A point whose
                             // start lies inside while its end lies on the edge still gets the
                             // active-area formula for both ends.
-                            if (patternData.StartY[i] > 0 && patternData.StartY[i] < (m_iGridYMax - 1))             // 中間的區域轉換
+                            if (patternData.StartY[i] > 0 && patternData.StartY[i] < (iGridYMax - 1))             // 中間的區域轉換
                             {
                                 y1 += (float)m_Panel_LocalVar.PanelTestTool_Var.dAA_Y * (float)patternData.StartY[i] + (float)(m_Panel_LocalVar.PanelTestTool_Var.dBorderY) - y1;
                                 y2 += (float)m_Panel_LocalVar.PanelTestTool_Var.dAA_Y * (float)patternData.EndY[i] + (float)(m_Panel_LocalVar.PanelTestTool_Var.dBorderY) - y2;
                             }
-                            if (patternData.StartX[i] > 0 && patternData.StartX[i] < (m_iGridXMax - 1))
+                            if (patternData.StartX[i] > 0 && patternData.StartX[i] < (iGridXMax - 1))
                             {
                                 x1 += (float)m_Panel_LocalVar.PanelTestTool_Var.dAA_X * (float)patternData.StartX[i] + (float)(m_Panel_LocalVar.PanelTestTool_Var.dBorderX) - x1;
                                 x2 += (float)m_Panel_LocalVar.PanelTestTool_Var.dAA_X * (float)patternData.EndX[i] + (float)(m_Panel_LocalVar.PanelTestTool_Var.dBorderX) - x2;
@@ -461,13 +461,13 @@ namespace FuncMethodCmd
                 {
                     // Any point that touches an edge marks the pattern as bordered. The two full
                     // corner-to-corner diagonals clear the flag instead.
-                    if (patternData.StartX[i] == 0 || patternData.StartX[i] == (m_iGridXMax - 1) || patternData.StartY[i] == 0 || patternData.StartY[i] == (m_iGridYMax - 1))     // 當在邊緣時
+                    if (patternData.StartX[i] == 0 || patternData.StartX[i] == (iGridXMax - 1) || patternData.StartY[i] == 0 || patternData.StartY[i] == (iGridYMax - 1))     // 當在邊緣時
                     {
-                        if ((patternData.StartX[i] == 0 && patternData.StartY[i] == 0) && (patternData.EndX[i] == (m_iGridXMax - 1) && patternData.EndY[i] == (m_iGridYMax - 1)))     // 左上角到右下角
+                        if ((patternData.StartX[i] == 0 && patternData.StartY[i] == 0) && (patternData.EndX[i] == (iGridXMax - 1) && patternData.EndY[i] == (iGridYMax - 1)))     // 左上角到右下角
                         {
                             patternData.isBorder = false;
                         }
-                        else if ((patternData.StartX[i] == (m_iGridXMax - 1) && patternData.StartY[i] == 0) && (patternData.EndX[i] == 0 && patternData.EndY[i] == (m_iGridYMax - 1)))    // 右上角到左下角
+                        else if ((patternData.StartX[i] == (iGridXMax - 1) && patternData.StartY[i] == 0) && (patternData.EndX[i] == 0 && patternData.EndY[i] == (iGridYMax - 1)))    // 右上角到左下角
                         {
                             patternData.isBorder = false;
                         }
@@ -498,7 +498,7 @@ namespace FuncMethodCmd
                                     // line can have one end on an edge and the other inside.
                                     x1 = x1 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX / 2;
                                 }
-                                if (patternData.StartX[i] == (m_iGridXMax - 1))
+                                if (patternData.StartX[i] == (iGridXMax - 1))
                                 {
                                     x1 = x1 - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX / 2;
                                 }
@@ -508,13 +508,13 @@ namespace FuncMethodCmd
                                 {
                                     y1 = y1 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY / 2;
                                 }
-                                if (patternData.StartY[i] == (m_iGridYMax - 1))
+                                if (patternData.StartY[i] == (iGridYMax - 1))
                                 {
                                     y1 = y1 - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY / 2;
                                 }
 
                                 //中間區間轉換
-                                if (patternData.StartY[i] > 0 && patternData.StartY[i] < (m_iGridYMax - 1))
+                                if (patternData.StartY[i] > 0 && patternData.StartY[i] < (iGridYMax - 1))
                                 {
                                     // Interior rows spread over (res − 1 − border) and then shift
                                     // by border / 2. The result matches the edge rule at both
@@ -522,12 +522,12 @@ namespace FuncMethodCmd
                                     // − border / 2. E.g. res 4096, border 200, 5 rows, row 2: 0.5
                                     // × 3895 + 100 = 2047.5. The 1f keeps the division in floating
                                     // point.
-                                    y1 += (float)patternData.StartY[i] / (m_iGridYMax - 1f) * ((float)dICResY - 1f - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY) - y1;
+                                    y1 += (float)patternData.StartY[i] / (iGridYMax - 1f) * ((float)dICResY - 1f - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY) - y1;
                                     y1 = y1 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY / 2;
                                 }
-                                if (patternData.StartX[i] > 0 && patternData.StartX[i] < (m_iGridXMax - 1))
+                                if (patternData.StartX[i] > 0 && patternData.StartX[i] < (iGridXMax - 1))
                                 {
-                                    x1 += (float)patternData.StartX[i] / (m_iGridXMax - 1f) * ((float)dICResX - 1f - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX) - x1;
+                                    x1 += (float)patternData.StartX[i] / (iGridXMax - 1f) * ((float)dICResX - 1f - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX) - x1;
                                     x1 = x1 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX / 2;
                                 }
 
@@ -536,7 +536,7 @@ namespace FuncMethodCmd
                                 {
                                     x2 = x2 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX / 2;
                                 }
-                                if (patternData.EndX[i] == (m_iGridXMax - 1))
+                                if (patternData.EndX[i] == (iGridXMax - 1))
                                 {
                                     x2 = x2 - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX / 2;
                                 }
@@ -545,21 +545,21 @@ namespace FuncMethodCmd
                                 {
                                     y2 = y2 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY / 2;
                                 }
-                                if (patternData.EndY[i] == (m_iGridYMax - 1))
+                                if (patternData.EndY[i] == (iGridYMax - 1))
                                 {
                                     y2 = y2 - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY / 2;
                                 }
                                 //中間區間轉換
-                                if (patternData.EndY[i] > 0 && patternData.EndY[i] < (m_iGridYMax - 1))
+                                if (patternData.EndY[i] > 0 && patternData.EndY[i] < (iGridYMax - 1))
                                 {
                                     // The end point uses the same evenly spaced placement as the
                                     // start, so both ends sit on one grid.
-                                    y2 += (float)patternData.EndY[i] / (m_iGridYMax - 1f) * ((float)dICResY - 1f - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY) - y2;
+                                    y2 += (float)patternData.EndY[i] / (iGridYMax - 1f) * ((float)dICResY - 1f - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY) - y2;
                                     y2 = y2 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY / 2;
                                 }
-                                if (patternData.EndX[i] > 0 && patternData.EndX[i] < (m_iGridXMax - 1))
+                                if (patternData.EndX[i] > 0 && patternData.EndX[i] < (iGridXMax - 1))
                                 {
-                                    x2 += (float)patternData.EndX[i] / (m_iGridXMax - 1f) * ((float)dICResX - 1f - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX) - x2;
+                                    x2 += (float)patternData.EndX[i] / (iGridXMax - 1f) * ((float)dICResX - 1f - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX) - x2;
                                     x2 = x2 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX / 2;
                                 }
                             }
@@ -573,7 +573,7 @@ namespace FuncMethodCmd
                                 // their linear values.
                                 x1 = x1 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX / 2;
                             }
-                            if (patternData.StartX[i] == (m_iGridXMax - 1))
+                            if (patternData.StartX[i] == (iGridXMax - 1))
                             {
                                 x1 = x1 - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX / 2;
                             }
@@ -583,20 +583,20 @@ namespace FuncMethodCmd
                             {
                                 y1 = y1 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY / 2;
                             }
-                            if (patternData.StartY[i] == (m_iGridYMax - 1))
+                            if (patternData.StartY[i] == (iGridYMax - 1))
                             {
                                 y1 = y1 - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY / 2;
                             }
 
                             //中間區間轉換
-                            if (patternData.StartY[i] > 0 && patternData.StartY[i] < (m_iGridYMax - 1))
+                            if (patternData.StartY[i] > 0 && patternData.StartY[i] < (iGridYMax - 1))
                             {
-                                y1 += (float)patternData.StartY[i] / (m_iGridYMax - 1f) * ((float)dICResY - 1f - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY) - y1;
+                                y1 += (float)patternData.StartY[i] / (iGridYMax - 1f) * ((float)dICResY - 1f - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY) - y1;
                                 y1 = y1 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderY / 2;
                             }
-                            if (patternData.StartX[i] > 0 && patternData.StartX[i] < (m_iGridXMax - 1))
+                            if (patternData.StartX[i] > 0 && patternData.StartX[i] < (iGridXMax - 1))
                             {
-                                x1 += (float)patternData.StartX[i] / (m_iGridXMax - 1f) * ((float)dICResX - 1f - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX) - x1;
+                                x1 += (float)patternData.StartX[i] / (iGridXMax - 1f) * ((float)dICResX - 1f - (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX) - x1;
                                 x1 = x1 + (float)m_Panel_LocalVar.PanelTestTool_Var.dBorderX / 2;
                             }
                         }
@@ -640,11 +640,11 @@ namespace FuncMethodCmd
             m_Panel_LocalVar.PanelTestTool_Var.dAA_Width = ((dICResX - 1) / dPanelWidth) * ((dPanelWidth - (2 * (double)deBorderWidth)));
             m_Panel_LocalVar.PanelTestTool_Var.dAA_Height = ((dICResY - 1) / dPanelHeight) * ((dPanelHeight - (2 * (double)deBorderHeight)));
 
-            int m_iGridXMax = patternData.iMax_X[0] + 1;
-            int m_iGridYMax = patternData.iMax_Y[0] + 1;
+            int iGridXMax = patternData.iMax_X[0] + 1;
+            int iGridYMax = patternData.iMax_Y[0] + 1;
 
-            m_Panel_LocalVar.PanelTestTool_Var.dAA_X = m_Panel_LocalVar.PanelTestTool_Var.dAA_Width / (m_iGridXMax - 1);
-            m_Panel_LocalVar.PanelTestTool_Var.dAA_Y = m_Panel_LocalVar.PanelTestTool_Var.dAA_Height / (m_iGridYMax - 1);
+            m_Panel_LocalVar.PanelTestTool_Var.dAA_X = m_Panel_LocalVar.PanelTestTool_Var.dAA_Width / (iGridXMax - 1);
+            m_Panel_LocalVar.PanelTestTool_Var.dAA_Y = m_Panel_LocalVar.PanelTestTool_Var.dAA_Height / (iGridYMax - 1);
 
             #endregion lock 起來...但是不知道在幹嘛...只知道這東西叫做DCI
 

@@ -40,7 +40,6 @@ namespace FuncMethodCmd
             _PattenFormatForXml.isDrawingCircle = false;
             XmlDoc.Load(sURLPath);
 
-            XmlNodeReader xmr = new XmlNodeReader(XmlDoc);
             XmlNodeList xnList = XmlDoc.SelectNodes("//Patten//PattenFormat");
             XmlNode xnCurrent = xnList.Item(0);
             // A file without PattenFormat returns early, with sURL set, empty lists, both flags
@@ -329,7 +328,6 @@ namespace FuncMethodCmd
             // Load throws if the file is missing or is not well-formed XML.
             XmlDoc.Load(sURLPath);
 
-            XmlNodeReader Reader = new XmlNodeReader(XmlDoc);
             XmlNodeList xnList;
             XmlNode xnCurrent;
 

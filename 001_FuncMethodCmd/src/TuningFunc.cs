@@ -385,10 +385,10 @@ namespace FuncMethodCmd
 
             Params.alValue = new List<int>();
 
-            foreach (XmlNode SubXXX in subinfo)
+            foreach (XmlNode SubNode in subinfo)
             {
                 enXML_Basic enNodeName;
-                if (!Enum.TryParse(SubXXX.Name, out enNodeName))
+                if (!Enum.TryParse(SubNode.Name, out enNodeName))
                 {
                     // An unknown node shows one message box per occurrence and is skipped. Listed
                     // but unhandled names such as Classify fall through to default.
@@ -398,7 +398,7 @@ namespace FuncMethodCmd
            
                 // Everything except hint text is uppercased, so "0x" prefixes become "0X" and the
                 // CRC name test ignores case.
-                strTmp = (SubXXX.Name.Contains("Hint_")) ? SubXXX.InnerText : SubXXX.InnerText.ToUpper();
+                strTmp = (SubNode.Name.Contains("Hint_")) ? SubNode.InnerText : SubNode.InnerText.ToUpper();
                 switch (enNodeName)
                 {
                     case enXML_Basic.Name:
@@ -409,10 +409,10 @@ namespace FuncMethodCmd
                         }
                         break;
                     case enXML_Basic.AddrOffset:
-                        int.TryParse(SubXXX.InnerText, out Params.inOffset);
+                        int.TryParse(SubNode.InnerText, out Params.inOffset);
                         break;
                     case enXML_Basic.BytLen:
-                        int.TryParse(SubXXX.InnerText, out Params.inLen);
+                        int.TryParse(SubNode.InnerText, out Params.inLen);
                         break;
                     case enXML_Basic.Value:
                         // Hex needs the 0X prefix; otherwise the text is decimal. int.Parse throws
@@ -420,10 +420,10 @@ namespace FuncMethodCmd
                         Params.alValue.Add(strTmp.StartsWith("0X") ? int.Parse(strTmp.Substring(2), System.Globalization.NumberStyles.AllowHexSpecifier) : int.Parse(strTmp));
                         break;
                     case enXML_Basic.Min:
-                        Params.inMin = (uint)(strTmp.StartsWith("0X") ? uint.Parse(strTmp.Substring(2), System.Globalization.NumberStyles.AllowHexSpecifier) : uint.Parse(strTmp));
+                        Params.inMin = strTmp.StartsWith("0X") ? uint.Parse(strTmp.Substring(2), System.Globalization.NumberStyles.AllowHexSpecifier) : uint.Parse(strTmp);
                         break;
                     case enXML_Basic.Max:
-                        Params.inMax = (uint)(strTmp.StartsWith("0X") ? uint.Parse(strTmp.Substring(2), System.Globalization.NumberStyles.AllowHexSpecifier) : uint.Parse(strTmp));
+                        Params.inMax = strTmp.StartsWith("0X") ? uint.Parse(strTmp.Substring(2), System.Globalization.NumberStyles.AllowHexSpecifier) : uint.Parse(strTmp);
                         break;
                     case enXML_Basic.ValueFormat:
                         Enum.TryParse(strTmp, out Params.inFormat);
@@ -714,7 +714,7 @@ namespace FuncMethodCmd
                 {
                     if (LocalVariable.TuningVar.lsXML[indexPage].lsTuningVar[indexComponent].strName.ToUpper() == strName.ToUpper())
                     {
-                        LocalVariable.TuningVar.lsXML[indexPage].lsTuningVar[indexComponent].alValue[0] = Convert.ToInt32(iValue);
+                        LocalVariable.TuningVar.lsXML[indexPage].lsTuningVar[indexComponent].alValue[0] = iValue;
                         bFound = true;
                     }
                 }
