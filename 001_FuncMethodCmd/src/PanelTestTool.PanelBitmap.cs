@@ -362,11 +362,11 @@ namespace FuncMethodCmd
               {
                 // FillEllipse takes the top-left corner, so half the size is subtracted to centre
                 // the dot on the point.
-                gGraphics.FillEllipse(System.Drawing.Brushes.LightBlue, (float)(pfLineStart.X - dedgeH / 2), (float)(pfLineStart.Y - dedgeV / 2), dedgeH, dedgeV);
+                gGraphics.FillEllipse(System.Drawing.Brushes.LightBlue, pfLineStart.X - dedgeH / 2, pfLineStart.Y - dedgeV / 2, dedgeH, dedgeV);
               }
               else
               {
-                gGraphics.FillEllipse(System.Drawing.Brushes.LightBlue, (float)(pfLineStart.X - dcenterH / 2), (float)(pfLineStart.Y - dcenterV / 2), dcenterH, dcenterV);
+                gGraphics.FillEllipse(System.Drawing.Brushes.LightBlue, pfLineStart.X - dcenterH / 2, pfLineStart.Y - dcenterV / 2, dcenterH, dcenterV);
               }
             }
           }
@@ -584,11 +584,11 @@ namespace FuncMethodCmd
             if (!bIsNewSunUpIndentation)
             {
               //圓點直徑
-              float dotXsize = (float)10.0, dotYsize = (float)10.0;
+              float dotXsize = 10.0f, dotYsize = 10.0f;
               dotXsize = (float)((decimal)dCenterLimit * (szDrawPanelSize.Width / Convert.ToDecimal(_dPanelWidth)));
               dotYsize = (float)((decimal)dCenterLimit * (szDrawPanelSize.Height / Convert.ToDecimal(_dPanelHeight)));
-              dotXsize = (float)dotXsize * 2;
-              dotYsize = (float)dotYsize * 2;
+              dotXsize = dotXsize * 2;
+              dotYsize = dotYsize * 2;
               drawLinePen = new Pen(Color.LightBlue, 8);
               for (int i = 0; i < patternData.iNumber.Count; i++)
               {
@@ -610,11 +610,11 @@ namespace FuncMethodCmd
                 if ((patternData.StartX[i] == 0) || (patternData.StartX[i] == (iGridX - 1)) ||
                     (patternData.StartY[i] == 0) || (patternData.StartY[i] == (iGridY - 1)))
                 {
-                  gGraphics.FillEllipse(System.Drawing.Brushes.LightBlue, (float)(pfLineStart.X - dedgeH / 2), (float)(pfLineStart.Y - dedgeV / 2), dedgeH, dedgeV);
+                  gGraphics.FillEllipse(System.Drawing.Brushes.LightBlue, pfLineStart.X - dedgeH / 2, pfLineStart.Y - dedgeV / 2, dedgeH, dedgeV);
                 }
                 else
                 {
-                  gGraphics.FillEllipse(System.Drawing.Brushes.LightBlue, (float)(pfLineStart.X - dcenterH / 2), (float)(pfLineStart.Y - dcenterV / 2), dcenterH, dcenterV);
+                  gGraphics.FillEllipse(System.Drawing.Brushes.LightBlue, pfLineStart.X - dcenterH / 2, pfLineStart.Y - dcenterV / 2, dcenterH, dcenterV);
                 }
               }
             }
@@ -663,11 +663,11 @@ namespace FuncMethodCmd
                 if (patternData.StartX[i] == 0 || patternData.StartX[i] == (iGridX - 1) ||
                     patternData.StartY[i] == 0 || patternData.StartY[i] == (iGridY - 1))
                 {
-                  gGraphics.FillEllipse(System.Drawing.Brushes.LightBlue, (float)(pfLineStart.X - dedgeH / 2), (float)(pfLineStart.Y - dedgeV / 2), dedgeH, dedgeV);
+                  gGraphics.FillEllipse(System.Drawing.Brushes.LightBlue, pfLineStart.X - dedgeH / 2, pfLineStart.Y - dedgeV / 2, dedgeH, dedgeV);
                 }
                 else
                 {
-                  gGraphics.FillEllipse(System.Drawing.Brushes.LightBlue, (float)(pfLineStart.X - dcenterH / 2), (float)(pfLineStart.Y - dcenterV / 2), dcenterH, dcenterV);
+                  gGraphics.FillEllipse(System.Drawing.Brushes.LightBlue, pfLineStart.X - dcenterH / 2, pfLineStart.Y - dcenterV / 2, dcenterH, dcenterV);
                 }
               }
             }

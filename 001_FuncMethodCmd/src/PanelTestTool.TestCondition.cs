@@ -212,9 +212,9 @@ namespace FuncMethodCmd
                                 {
                                     //面板上最上方的那個點，判斷為橫線
                                     patternData.isBorder = true;    //手動將第一個點與最後一個點的點設為邊界，就不會被放大了
-                                                                    // 判斷該線為橫線或是直線
-                                                                    // 橫線
-                                                                    if (y1 == y2)
+                                    // 判斷該線為橫線或是直線
+                                    // 橫線
+                                    if (y1 == y2)
                                     {
                                         // Inside y1 == y2 neither of the first two tests can be
                                         // true. So a row at 0 moves down half a border, and any
@@ -293,9 +293,9 @@ namespace FuncMethodCmd
                                 {
                                     //面板上最左方的那個點，判斷為直線
                                     patternData.isBorder = true;    //手動將第一個點與最後一個點的點設為邊界，就不會被放大了
-                                                                    // 判斷該線為橫線或是直線
-                                                                    // 橫線
-                                                                    if (x1 == x2)
+                                    // 判斷該線為橫線或是直線
+                                    // 橫線
+                                    if (x1 == x2)
                                     {
                                         // Inside x1 == x2 only the last two branches can run: a
                                         // column at 0 moves right half a border, and any other

@@ -712,13 +712,11 @@ namespace FuncMethodCmd
         /// <returns></returns>
         private double DotToLineDistance(ThirdPartyTools.PointD p, LineEquation line)
         {
-            double dis = 0;
             // Distance from (x, y) to the line k·x − y + b = 0 is |k·x − y + b| / √(k² + 1).
             // Example: k = 1, b = 0 and point (0, 2) give 2 / √2 ≈ 1.414. An infinite k from a
             // vertical line gives NaN.
-            dis = ((Math.Abs((line.k * p.X) - (1 * p.Y) + line.b))
+            return ((Math.Abs((line.k * p.X) - (1 * p.Y) + line.b))
                   / (Math.Sqrt(Math.Pow(line.k, 2) + Math.Pow(-1, 2))));
-            return dis;
         }
         /// <summary>
         /// 計算點到之間的距離
@@ -728,10 +726,8 @@ namespace FuncMethodCmd
         /// <returns></returns>
         private double DotToDotDistance(ThirdPartyTools.PointD p1, ThirdPartyTools.PointD p2)
         {
-            double dis = 0;
             // Example: (0,0) to (3,4) gives 5.
-            dis = Math.Sqrt(Math.Pow(p1.X - p2.X, 2) + Math.Pow(p1.Y - p2.Y, 2));
-            return dis;
+            return Math.Sqrt(Math.Pow(p1.X - p2.X, 2) + Math.Pow(p1.Y - p2.Y, 2));
         }
         /// <summary>
         /// 計算標準差:假設有N個資料，每個資料的值X(尹)，出現次數f(尹)，平均值=mean，則

@@ -741,7 +741,7 @@ namespace FuncMethodCmd
                 case (Int32)ParsingReportSpecItemIndex.P2pTest:
                     Test_Item = (Int32)TestItemNameDefine.P2PDelta;
                     break;
-                case ((Int32)ParsingReportSpecItemIndex.WVMTest):
+                case (Int32)ParsingReportSpecItemIndex.WVMTest:
                     Test_Item = (Int32)TestItemNameDefine.WVM;
                     break;
                 case (Int32)ParsingReportSpecItemIndex.MpPowerResult:
@@ -820,7 +820,7 @@ namespace FuncMethodCmd
             LocalVariable.VarSenTest_Multi.sProductCode = lsUsingMonitorEDID[0][11].ToString("X2") + lsUsingMonitorEDID[0][10].ToString("X2");      //Product code
 
             //厂商(高[byte B])			        PID(低[byte A])
-            edid = Convert.ToUInt32(((UInt32)lsUsingMonitorEDID[0][9] << 24) + ((UInt32)lsUsingMonitorEDID[0][8] << 16) + ((UInt32)lsUsingMonitorEDID[0][11] << 8) + ((UInt32)lsUsingMonitorEDID[0][10] << 0));
+            edid = ((UInt32)lsUsingMonitorEDID[0][9] << 24) + ((UInt32)lsUsingMonitorEDID[0][8] << 16) + ((UInt32)lsUsingMonitorEDID[0][11] << 8) + ((UInt32)lsUsingMonitorEDID[0][10] << 0);
             return 0;
         }
     }
