@@ -710,22 +710,22 @@ namespace FuncMethodCmd
                                         break;
                                     }
 
-                                    MultiPanelTest_VAR.LogFormate Device = m_Panel_LocalVar.VarPanelTest_Multi.TotalLog[i];
+                                    MultiPanelTest_VAR.LogFormate LogItem = m_Panel_LocalVar.VarPanelTest_Multi.TotalLog[i];
 
                                     sheet.CreateRow(count);
-                                    sheet.GetRow(count).CreateCell(0).SetCellValue(Device.iNumber.ToString());
-                                    sheet.GetRow(count).CreateCell(1).SetCellValue(Device.isPass ? "PASS" : "FAIL");
+                                    sheet.GetRow(count).CreateCell(0).SetCellValue(LogItem.iNumber.ToString());
+                                    sheet.GetRow(count).CreateCell(1).SetCellValue(LogItem.isPass ? "PASS" : "FAIL");
                                     if (m_Panel_LocalVar.PanelTestTool_Var.judgementCriteria != Judgemant_Criteria.MF_Report_Points)
                                     {
                                         // -999 is a sentinel for an entry that was not judged. The
                                         // exact-equality test only works if that exact value was
                                         // stored.
-                                        if(Device.LSM != -999)
+                                        if(LogItem.LSM != -999)
                                         {
                                             // Rounds to 3 decimals with banker's rounding. For
                                             // example, 0.0625 becomes 0.062, not 0.063; a halfway
                                             // value goes to the even last digit.
-                                            sheet.GetRow(count).CreateCell(2).SetCellValue(Math.Round(Device.LSM, 3, MidpointRounding.ToEven));
+                                            sheet.GetRow(count).CreateCell(2).SetCellValue(Math.Round(LogItem.LSM, 3, MidpointRounding.ToEven));
                                         }
                                         else
                                         {
@@ -734,38 +734,38 @@ namespace FuncMethodCmd
                                     }
                                     else
                                     {
-                                        sheet.GetRow(count).CreateCell(2).SetCellValue(Math.Round(Device.Tolerance, 3, MidpointRounding.ToEven));
+                                        sheet.GetRow(count).CreateCell(2).SetCellValue(Math.Round(LogItem.Tolerance, 3, MidpointRounding.ToEven));
                                     }
                                     //Start Point 
-                                    sheet.GetRow(count).CreateCell(3).SetCellValue(Math.Round(Device.StartX_mm, 3, MidpointRounding.ToEven));
-                                    sheet.GetRow(count).CreateCell(4).SetCellValue(Math.Round(Device.StartY_mm, 3, MidpointRounding.ToEven));
+                                    sheet.GetRow(count).CreateCell(3).SetCellValue(Math.Round(LogItem.StartX_mm, 3, MidpointRounding.ToEven));
+                                    sheet.GetRow(count).CreateCell(4).SetCellValue(Math.Round(LogItem.StartY_mm, 3, MidpointRounding.ToEven));
                                     //End Point 
-                                    sheet.GetRow(count).CreateCell(5).SetCellValue(Math.Round(Device.EndX_mm, 3, MidpointRounding.ToEven));
-                                    sheet.GetRow(count).CreateCell(6).SetCellValue(Math.Round(Device.EndY_mm, 3, MidpointRounding.ToEven));
+                                    sheet.GetRow(count).CreateCell(5).SetCellValue(Math.Round(LogItem.EndX_mm, 3, MidpointRounding.ToEven));
+                                    sheet.GetRow(count).CreateCell(6).SetCellValue(Math.Round(LogItem.EndY_mm, 3, MidpointRounding.ToEven));
                                     //Touch report
-                                    sheet.GetRow(count).CreateCell(7).SetCellValue(Device.X_Raw);
-                                    sheet.GetRow(count).CreateCell(8).SetCellValue(Device.Y_Raw);
-                                    sheet.GetRow(count).CreateCell(9).SetCellValue(Math.Round(Device.X_mm, 3, MidpointRounding.ToEven));
-                                    sheet.GetRow(count).CreateCell(10).SetCellValue(Math.Round(Device.Y_mm, 3, MidpointRounding.ToEven));
+                                    sheet.GetRow(count).CreateCell(7).SetCellValue(LogItem.X_Raw);
+                                    sheet.GetRow(count).CreateCell(8).SetCellValue(LogItem.Y_Raw);
+                                    sheet.GetRow(count).CreateCell(9).SetCellValue(Math.Round(LogItem.X_mm, 3, MidpointRounding.ToEven));
+                                    sheet.GetRow(count).CreateCell(10).SetCellValue(Math.Round(LogItem.Y_mm, 3, MidpointRounding.ToEven));
 
                                     //Max Jitter / Precision / IS Border
-                                    sheet.GetRow(count).CreateCell(11).SetCellValue(Math.Round(Device.JitterMax_mm, 3, MidpointRounding.ToEven));
-                                    sheet.GetRow(count).CreateCell(12).SetCellValue(Math.Round(Device.PrecisionMax_mm, 3, MidpointRounding.ToEven));
-                                    sheet.GetRow(count).CreateCell(13).SetCellValue(Device.isBorder ? "✓" : "");
+                                    sheet.GetRow(count).CreateCell(11).SetCellValue(Math.Round(LogItem.JitterMax_mm, 3, MidpointRounding.ToEven));
+                                    sheet.GetRow(count).CreateCell(12).SetCellValue(Math.Round(LogItem.PrecisionMax_mm, 3, MidpointRounding.ToEven));
+                                    sheet.GetRow(count).CreateCell(13).SetCellValue(LogItem.isBorder ? "✓" : "");
 
-                                    sheet.GetRow(count).CreateCell(14).SetCellValue(Device.Status);
-                                    sheet.GetRow(count).CreateCell(15).SetCellValue(Math.Round(Device.stdDevP, 3, MidpointRounding.ToEven));
+                                    sheet.GetRow(count).CreateCell(14).SetCellValue(LogItem.Status);
+                                    sheet.GetRow(count).CreateCell(15).SetCellValue(Math.Round(LogItem.stdDevP, 3, MidpointRounding.ToEven));
                                     //Pen Value
-                                    sheet.GetRow(count).CreateCell(16).SetCellValue(Device.Pressure);
-                                    sheet.GetRow(count).CreateCell(17).SetCellValue(Math.Round(Device.Tilt, 3, MidpointRounding.ToEven));
-                                    sheet.GetRow(count).CreateCell(18).SetCellValue(Math.Round(Device.Azimuth, 3, MidpointRounding.ToEven));
-                                    sheet.GetRow(count).CreateCell(19).SetCellValue(Device.Delta_T);
+                                    sheet.GetRow(count).CreateCell(16).SetCellValue(LogItem.Pressure);
+                                    sheet.GetRow(count).CreateCell(17).SetCellValue(Math.Round(LogItem.Tilt, 3, MidpointRounding.ToEven));
+                                    sheet.GetRow(count).CreateCell(18).SetCellValue(Math.Round(LogItem.Azimuth, 3, MidpointRounding.ToEven));
+                                    sheet.GetRow(count).CreateCell(19).SetCellValue(LogItem.Delta_T);
 
-                                    sheet.GetRow(count).CreateCell(20).SetCellValue(Device.FrequencyRecord);
+                                    sheet.GetRow(count).CreateCell(20).SetCellValue(LogItem.FrequencyRecord);
 
                                     //==========================================================================
 
-                                    if (Device.isPass == true)
+                                    if (LogItem.isPass == true)
                                     {
                                         // Every row has exactly 21 cells (columns 0 to 20) created
                                         // above. Adding a column without raising this bound leaves
