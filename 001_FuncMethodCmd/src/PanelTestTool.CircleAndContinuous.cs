@@ -25,7 +25,7 @@ namespace FuncMethodCmd
             var figureNumber = PointLog[PointLog.Count - 1].number;
             if (figureNumber == 0)
                 figureNumber = 1;
-            LogFormate LocalVar = new LogFormate();
+            LogFormate LogItem = new LogFormate();
             int TotalLogCount = 0;
             for (int i = 1; i <= figureNumber; i++)
             {
@@ -46,39 +46,39 @@ namespace FuncMethodCmd
                         var sp = PixeltoMillimeter(StartPattern);
                         var ep = PixeltoMillimeter(EndPattern);
                         PointD point = PixeltoMillimeter(new PointD(n.pointX, n.pointY));
-                        LocalVar = new LogFormate();
-                        LocalVar.X_Raw = n.pointX_Raw;
-                        LocalVar.Y_Raw = n.pointY_Raw;
-                        LocalVar.X = n.pointX;
-                        LocalVar.Y = n.pointY;
-                        LocalVar.X_mm = point.X;
-                        LocalVar.Y_mm = point.Y;
-                        LocalVar.iNumber = i;
-                        LocalVar.PatternStyle = PatternData.PatternFormat.PatternStyle;
-                        LocalVar.StartX = StartPattern.X;
-                        LocalVar.StartY = StartPattern.Y;
-                        LocalVar.EndX = EndPattern.X;
-                        LocalVar.EndY = EndPattern.Y;
-                        LocalVar.StartX_mm = sp.X;
-                        LocalVar.StartY_mm = sp.Y;
-                        LocalVar.EndX_mm = ep.X;
-                        LocalVar.EndY_mm = ep.Y;
-                        LocalVar.isRelease = n.isRelease;
-                        LocalVar.RawData = n.penRawData;
-                        LocalVar.isCheckSumError = n.isCheckSumError;
-                        LocalVar.checkSum = n.checkSum;
+                        LogItem = new LogFormate();
+                        LogItem.X_Raw = n.pointX_Raw;
+                        LogItem.Y_Raw = n.pointY_Raw;
+                        LogItem.X = n.pointX;
+                        LogItem.Y = n.pointY;
+                        LogItem.X_mm = point.X;
+                        LogItem.Y_mm = point.Y;
+                        LogItem.iNumber = i;
+                        LogItem.PatternStyle = PatternData.PatternFormat.PatternStyle;
+                        LogItem.StartX = StartPattern.X;
+                        LogItem.StartY = StartPattern.Y;
+                        LogItem.EndX = EndPattern.X;
+                        LogItem.EndY = EndPattern.Y;
+                        LogItem.StartX_mm = sp.X;
+                        LogItem.StartY_mm = sp.Y;
+                        LogItem.EndX_mm = ep.X;
+                        LogItem.EndY_mm = ep.Y;
+                        LogItem.isRelease = n.isRelease;
+                        LogItem.RawData = n.penRawData;
+                        LogItem.isCheckSumError = n.isCheckSumError;
+                        LogItem.checkSum = n.checkSum;
                         // With a width of 100 and a border of 5, X below 5 or above 95 is flagged.
                         // Exactly 5 or 95 is not.
-                        if ((LocalVar.X_mm < m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dBorderWidth) || (LocalVar.X_mm > (m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dWidth - m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dBorderWidth)))
+                        if ((LogItem.X_mm < m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dBorderWidth) || (LogItem.X_mm > (m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dWidth - m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dBorderWidth)))
                         {
-                            LocalVar.isBorder = true;
+                            LogItem.isBorder = true;
                         }
 
-                        if ((LocalVar.Y_mm < m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dBorderHeight) || (LocalVar.Y_mm > (m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dHeight - m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dBorderHeight)))
+                        if ((LogItem.Y_mm < m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dBorderHeight) || (LogItem.Y_mm > (m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dHeight - m_Panel_LocalVar.PanelTestTool_Var.SettingVar.dBorderHeight)))
                         {
-                            LocalVar.isBorder = true;
+                            LogItem.isBorder = true;
                         }
-                        m_Panel_LocalVar.VarPanelTest_Multi.TotalLog.Add(LocalVar);
+                        m_Panel_LocalVar.VarPanelTest_Multi.TotalLog.Add(LogItem);
                     }
                     StartPattern = PixeltoMillimeter(StartPattern);
                     EndPattern = PixeltoMillimeter(EndPattern);
