@@ -3,7 +3,7 @@ using System.Drawing;
 namespace FuncMethodCmd.Properties
 {
     /// <summary>
-    /// 報表中測試方法的示意圖 (001_FuncMethodCmd/Resources)
+    /// 報表中測試方法的示意圖 (FuncMethodCmd/Resources)
     /// </summary>
     public static class Resources
     {
