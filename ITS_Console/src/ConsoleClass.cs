@@ -191,29 +191,25 @@ namespace ITS_Console
             // final before the first LogWrite.
             StaticVar.SetLogCtrl(m_cmd.b_log, m_cmd.str_log_path, m_cmd.b_show);
 
-            // USB change notifications are registered for every mode except BL_V2_0. The block
-            // that follows runs in both cases.
+            // USB change notifications are registered for every mode except BL_V2_0.
             if (StaticVar._ITSTool_Var != enMode.BL_V2_0)
                 RegisterUsbDeviceNotification(ConsoleFunsClass.GetConsoleWindow());
-            {
-                string strAppVer = string.Format("Northwind: Windows Console ITS V{0}\n\n", GetAppVersion(slaveBootID));
-                StaticVar.ITS_ToolVer = GetProductVersion();
-                StaticVar.LogWrite(strAppVer);
-                {
-                    int ret = Action(m_args, m_cmd);
 
-                    // The pause prompt is written before LogClose, so it can still reach the log.
-                    if (m_cmd.b_pause == true)
-                    {
-                        StaticVar.LogWrite("\r\nPress ENTER to exit...");
-                        Console.ReadLine();
-                    }
-                    StaticVar.LogClose();
-                    // Exit ends the process with Action's result as the exit code, so nothing
-                    // after Run in the caller executes.
-                    System.Environment.Exit(ret);
-                }
+            string strAppVer = string.Format("Northwind: Windows Console ITS V{0}\n\n", GetAppVersion(slaveBootID));
+            StaticVar.ITS_ToolVer = GetProductVersion();
+            StaticVar.LogWrite(strAppVer);
+            int ret = Action(m_args, m_cmd);
+
+            // The pause prompt is written before LogClose, so it can still reach the log.
+            if (m_cmd.b_pause == true)
+            {
+                StaticVar.LogWrite("\r\nPress ENTER to exit...");
+                Console.ReadLine();
             }
+            StaticVar.LogClose();
+            // Exit ends the process with Action's result as the exit code, so nothing
+            // after Run in the caller executes.
+            System.Environment.Exit(ret);
         }
     }
 }
